@@ -4,6 +4,8 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices; // for DllImport
+using VELLENEXDicom;
+using Vallerix;
 
 namespace TallaVo
 {
@@ -207,7 +209,7 @@ namespace TallaVo
 
 		public void SetCursor()
 		{
-			if( ((MainForm)MdiParent).LeftClickFunction == MainForm.LeftClickFunctions.Scroll )
+			if( ((MainForm)MdiParent).LeftClickFunction == MainForm.LeftClickFunctions.MoveImage )
 			{
 				this.Cursor = Cursors.Default;
 				return;
@@ -398,7 +400,7 @@ namespace TallaVo
 			StretchBlt( this.pDdbSource, 0, 0, this.ClientSize.Width, this.ClientSize.Height,
 				this.pSource, orgX, orgY, width, height, TernaryRasterOperations.SRCCOPY );
 
-			if( this.getOpt().TagState != Dicom.TagTexts.None )
+			if( this.getOpt().TagState != 2 )
 			{
 				// 付帯情報を描いて
 				Graphics g = Graphics.FromHdc( this.pDdbSource );
@@ -422,7 +424,7 @@ namespace TallaVo
 			// isopixelBitmap の用意
 			if( isopixelBitmap == null )
 			{
-				isopixelBitmap = new Bitmap( dicomOn.Columns, dicomOn.Rows );
+				isopixelBitmap = new Bitmap( dicomOn.Columns, dicomOn.Rows, System.Drawing.Imaging.PixelFormat.Format32bppRgb );
 			}
 
 			// isopixelBitmap (WC/WW の処理済の画像) の取得（必要な場合）
@@ -557,7 +559,7 @@ namespace TallaVo
 			{
 				if( isopixelBitmap.Width != dicomOn.Columns || isopixelBitmap.Height != dicomOn.Rows )
 				{
-					isopixelBitmap = new Bitmap( dicomOn.Columns, dicomOn.Rows );
+					isopixelBitmap = new Bitmap( dicomOn.Columns, dicomOn.Rows, System.Drawing.Imaging.PixelFormat.Format32bppRgb );
 				}
 
 				Rectangle rect = new Rectangle( 0, 0, dicomOn.Columns, dicomOn.Rows );
@@ -867,7 +869,7 @@ namespace TallaVo
 			Dicom dicomOn = GetDicom( presentNo );
 			if( e.Button == MouseButtons.Left )
 			{
-				if( ( (MainForm)MdiParent ).LeftClickFunction == MainForm.LeftClickFunctions.Scroll )
+				if( ( (MainForm)MdiParent ).LeftClickFunction == MainForm.LeftClickFunctions.MoveImage )
 				{
 					// 画像の移動
 					this.originPlus( e.X - lastMousePosition.X, e.Y - lastMousePosition.Y );
@@ -982,7 +984,7 @@ namespace TallaVo
 			GetDicom( presentNo ).Mark = "present";
 
 			DicomComparer comparer = new DicomComparer( criterion );
-			Array.Sort( GetDicoms(), (IComparer)comparer );
+			Array.Sort( GetDicoms(), comparer );
 
 			for( int i = 0; i < GetDicoms().Length; i++ )
 			{

@@ -8,6 +8,8 @@ namespace TallaVo
 	using System.Threading;
 	using System.IO;
 	using System.Reflection;
+	using VELLENEXDicom;
+	using Vallerix;
 
 	public partial class MainForm : System.Windows.Forms.Form
 	{
@@ -2159,7 +2161,11 @@ namespace TallaVo
 		}
 
 		private void menuItemOpenReadme_Click(object sender, System.EventArgs e)
-		{			System.Diagnostics.Process.Start(Application.StartupPath + @"\readme.txt");
+		{
+			string readme = Path.Combine(Application.StartupPath, "readme.txt");
+			// Mono (Linux) の Process.Start は文書ファイルを開けないので、xdg-open に渡す
+			if (Environment.OSVersion.Platform == PlatformID.Unix) System.Diagnostics.Process.Start("xdg-open", "\"" + readme + "\"");
+			else System.Diagnostics.Process.Start(readme);
 		}
 
 		private void sort(string criterion)

@@ -338,6 +338,26 @@ namespace VELLENEX
 
 		}
 
+		/// <summary>
+		/// 直前に計算したボクセルの実測曲線 r と、k1, p でのモデル曲線を 1 秒刻みで返す {時間, 実測, モデル}。
+		/// 背景ボクセルで r が無ければ null。
+		/// </summary>
+		internal double[][] Curves(double k1, double p)
+		{
+			if (r == null)
+				return null;
+			func_Cbf(k1, p);
+			int n = (int)q[3] - 2;
+			double[][] ret = { new double[n], new double[n], new double[n] };
+			for (int i = 0; i < n; i++)
+			{
+				ret[0][i] = i;
+				ret[1][i] = r[i];
+				ret[2][i] = (1 - q[4]) * kozosu * ct[i] + q[4] * cb[i];
+			}
+			return ret;
+		}
+
 		private double func_Cbf(double f, double p)
 		{
 			double[]	tmpk = new double[3];

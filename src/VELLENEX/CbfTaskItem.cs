@@ -54,8 +54,8 @@ namespace VELLENEX
 
                 cbf.SaveAsPRAformat(outFilePath);
 
-                // The second pass reuses the volume loaded from ProductFile, so voxels outside
-                // this region in "_P" come from ProductFile, not from an earlier "_P".
+                // The second pass updates "_P" in place, like the first pass does ProductFile.
+                cbf = new Volume(outFilePath + "_P");
                 i = 0;
 
                 for (int oz = z ; oz < z + nz ; oz++)

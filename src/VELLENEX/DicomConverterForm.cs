@@ -22,8 +22,7 @@ namespace VELLENEX{
 			List<Dicom> dcms = new List<Dicom>();
 			Dictionary<int, string> seriesIdPairs = new Dictionary<int, string>();
 			DirectoryInfo di = new DirectoryInfo(tbPath.Text);
-			// Parent is null for a drive root, which makes this line throw.
-			saveFileDialog1.InitialDirectory = di.Parent.FullName;
+			saveFileDialog1.InitialDirectory = (di.Parent ?? di).FullName;
 			
 			int i = 0;
 			foreach(FileInfo fi in di.GetFiles()){

@@ -171,7 +171,7 @@ namespace VELLENEX
             resources.ApplyResources(this.btCancel, "btCancel");
             this.btCancel.Name = "btCancel";
             this.btCancel.UseVisualStyleBackColor = true;
-            this.btCancel.Click += new System.EventHandler(this.btNext_Click);
+            this.btCancel.Click += new System.EventHandler(this.btCancel_Click);
             // 
             // label10
             // 
@@ -205,6 +205,7 @@ namespace VELLENEX
             resources.ApplyResources(this.btSingleThread, "btSingleThread");
             this.btSingleThread.Name = "btSingleThread";
             this.btSingleThread.UseVisualStyleBackColor = true;
+            this.btSingleThread.Click += new System.EventHandler(this.btSingleThread_Click);
             // 
             // GasSlowBolus
             // 

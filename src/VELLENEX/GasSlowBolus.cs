@@ -25,6 +25,29 @@ namespace VELLENEX
         GasDataReader reader;
 
         /// <summary>
+        /// true の間、CBF のタスクを QueueManager に渡さず呼び出し元のスレッドで順に実行する。
+        /// </summary>
+        bool singleThread;
+
+        private void btSingleThread_Click(object sender, EventArgs e)
+        {
+            singleThread = true;
+            try
+            {
+                btNext_Click(sender, e);
+            }
+            finally
+            {
+                singleThread = false;
+            }
+        }
+
+        private void btCancel_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        /// <summary>
         /// Steps run in order CBV, CBF, OEF because each later step opens the files the earlier
         /// ones wrote.
         /// </summary>
@@ -115,7 +138,7 @@ namespace VELLENEX
                 task.Name = "CBF" + zstr;
                 task.ProductFile = reader.Directory + "\\" + cbffile;
 
-                // All tasks share one product file, which gets a blank single-frame volume with
+                // All tasks share one product file and its "_P", which get a blank single-frame volume with
                 // the CO2 image geometry before the queue is shown.
                 Volume newvd = co2vd.CloneWithoutVd();
                 newvd.Nf = 1;
@@ -123,8 +146,18 @@ namespace VELLENEX
                 newvd.Unit = "ml/100mg";
                 newvd.CreateBlankVd();
                 newvd.SaveAsPRAformat(task.ProductFile);
+                newvd.SaveAsPRAformat(task.ProductFile + "_P");
 
                 taskList.Add(task);
+            }
+
+            if (singleThread)
+            {
+                foreach (var task in taskList)
+                {
+                    task.Do();
+                }
+                return;
             }
 
             var manager = new QueueManager();

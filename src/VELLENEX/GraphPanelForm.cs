@@ -49,7 +49,7 @@ namespace VELLENEX
 
 		private void graphPanel1_SizeChanged(object sender, EventArgs e)
 		{
-			graphPanel1.Draw();
+			if (graphPanel1.X1 != null) graphPanel1.Draw();
 		}
 	}
 }

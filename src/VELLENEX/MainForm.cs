@@ -27,6 +27,7 @@ namespace VELLENEX
         private System.Windows.Forms.ToolStripMenuItem miCbfDemo;
         private System.Windows.Forms.ToolStripMenuItem miAbout;
         private System.Windows.Forms.OpenFileDialog openFileDialog1;
+        private System.Windows.Forms.SaveFileDialog saveFileDialog1;
         private System.Windows.Forms.TextBox tbMain;
         private System.Windows.Forms.ToolStripMenuItem miEdit;
         private System.Windows.Forms.ToolStripMenuItem miSelectAll;
@@ -154,6 +155,7 @@ namespace VELLENEX
             this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
             this.miTestForm = new System.Windows.Forms.ToolStripMenuItem();
             this.openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
+            this.saveFileDialog1 = new System.Windows.Forms.SaveFileDialog();
             this.tbMain = new System.Windows.Forms.TextBox();
             this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
             this.label1 = new System.Windows.Forms.Label();
@@ -716,6 +718,7 @@ namespace VELLENEX
             this.btSaveList.Name = "btSaveList";
             this.btSaveList.Size = new System.Drawing.Size(57, 22);
             this.btSaveList.Text = "Save List";
+            this.btSaveList.Click += new System.EventHandler(this.btSaveList_Click);
             // 
             // toolStripSeparator1
             // 
@@ -730,6 +733,7 @@ namespace VELLENEX
             this.btLoadList.Name = "btLoadList";
             this.btLoadList.Size = new System.Drawing.Size(56, 22);
             this.btLoadList.Text = "Load List";
+            this.btLoadList.Click += new System.EventHandler(this.btLoadList_Click);
             // 
             // toolStripSeparator7
             // 
@@ -948,7 +952,7 @@ namespace VELLENEX
                         Volume m = m1.Transform(double.Parse(ss[1]), double.Parse(ss[2]), double.Parse(ss[3]), double.Parse(ss[4]), double.Parse(ss[5]), double.Parse(ss[6]));
                         lv.Add(m);
                     }
-                    new MultiMatrixForm(lv.ToArray()).Show();
+                    new ViewForm(lv.ToArray()).Show();
                 }
                 if (s == "Subtraction")
                 {
@@ -962,40 +966,7 @@ namespace VELLENEX
                         Volume m1 = new Volume(dir + "\\" + ss[0]);
                         lv.Add(m1.Transform(double.Parse(ss[1]), double.Parse(ss[2]), double.Parse(ss[3]), double.Parse(ss[4]), double.Parse(ss[5]), double.Parse(ss[6])));
                     }
-                    double[] w = { 1.1, 1.1, 1.15, 1.20 };
-                    // Only w[0] is used because the loop runs once; the other weights are used
-                    // only if the bound is raised, and a bound above 4 would index past the array.
-                    for (int j = 0; j < 1; j++)
-                    {
-                        Volume m = lv[0].CloneWithoutVd();
-                        for (int i = 0; i < m.Length; i++)
-                        {
-                            // Voxels of the first volume under 150 are set to the flat baseline of
-                            // 100 rather than subtracted, so the result only differs from 100
-                            // where the first volume reaches 150 or more.
-                            if (lv[0].GetFloatValue(i) < 150)
-                            {
-                                m.SetFloatValue(i, 100);
-                            }
-                            else
-                            {
-                                // The difference is cast to short before it goes back to float, so
-                                // the fraction is dropped (toward zero) and values outside the
-                                // short range wrap. Example: 400 - 250 * 1.1 + 100 = 225.0 stays
-                                // 225.
-                                m.SetFloatValue(i, (float)((short)(lv[0].GetFloatValue(i) - lv[1].GetFloatValue(i) * w[j] + 100)));
-                            }
-                        }
-                        lv.Add(m);
-                    }
-                    for (int i = 0; i < lv.Count; i++)
-                    {
-                        // Every volume, the two inputs and the computed difference alike, is
-                        // trimmed with the same argument so they keep matching sizes in the
-                        // multi-matrix view.
-                        lv[i] = lv[i].Trim(50);
-                    }
-                    new MultiMatrixForm(lv.ToArray()).Show();
+                    new ViewForm(SubtractionForm.Subtraction(lv)).Show();
                 }
             }
         }
@@ -1119,7 +1090,7 @@ namespace VELLENEX
 
         private void miPhantom_Click(object sender, EventArgs e)
         {
-            new MakingPhantomForm().Show();
+            new PhantomMakerForm().Show();
         }
 
         private void miCbfDemo_Click(object sender, EventArgs e)
@@ -1257,7 +1228,7 @@ namespace VELLENEX
             v6 = v6.Transform(tm);
             {
                 Volume[] ss = { v1, v2, v3, v4, v5, v6 };
-                new MultiMatrixForm(ss).Show();
+                new ViewForm(ss).Show();
             }
         }
 
@@ -1336,7 +1307,7 @@ namespace VELLENEX
                 // paths.
                 Volume v2 = new Volume(dir.Parent.Parent.FullName + @"\P06\" + dir.Name + @"\CBFdata");
                 Volume[] vs = { v1, v2 };
-                new MultiMatrixForm(vs).Show();
+                new ViewForm(vs).Show();
             }, "Drug and drop here a patient folder in \"FloatingP\" folder,\r\nthen \"CBFdata\" files in this folder and brothers\r\n(P06, P08 and P10) are opened\r\nusing MultiMatrixForm.");
             dd.Show();
         }
@@ -1349,7 +1320,7 @@ namespace VELLENEX
                 Volume v1 = new Volume(path + @"\CBFdata");
                 Volume v2 = new Volume(dir.Parent.Parent.FullName + @"\DC_11Fix07\" + dir.Name + @"\CBFdata");
                 Volume[] vs = { v1, v2 };
-                new MultiMatrixForm(vs).Show();
+                new ViewForm(vs).Show();
             }, "Drug and drop here a patient folder in \"FloatingP\" folder,\r\nthen \"CBFdata\" files in this folder and brothers\r\n(P07) are opened\r\nusing MultiMatrixForm.");
             dd.Show();
         }
@@ -1365,7 +1336,7 @@ namespace VELLENEX
             Volume v1 = new Volume(t6 + "CBFdata");
             Volume v2 = new Volume(t6 + "Pdata");
             Volume[] ss = { v1, v2 };
-            new MultiMatrixForm(ss).Show();
+            new ViewForm(ss).Show();
         }
 
         private void miGasCBFfloatFixed_Click(object sender, EventArgs e)
@@ -1377,7 +1348,7 @@ namespace VELLENEX
                 Volume v2 = new Volume(dir.Parent.Parent.FullName + @"\DC_22_Fix07\" + dir.Name + @"\CBFdata");
                 Volume v3 = new Volume(path + @"\Pdata");
                 Volume[] vs = { v1, v2, v3 };
-                new MultiMatrixForm(vs).Show();
+                new ViewForm(vs).Show();
             }, "Drug and drop here a patient folder in \"DC_22_Float\" folder");
             dd.Show();
         }
@@ -1391,7 +1362,7 @@ namespace VELLENEX
                 Volume v2 = new Volume(dir.Parent.Parent.FullName + @"\fix07\" + dir.Name + @"\CBFdata");
                 Volume v3 = new Volume(path + @"\Pdata");
                 Volume[] vs = { v1, v2, v3 };
-                new MultiMatrixForm(vs).Show();
+                new ViewForm(vs).Show();
             }, "Drug and drop here a volunteer folder in \"float\" folder");
             dd.Show();
         }
@@ -1466,6 +1437,30 @@ namespace VELLENEX
             lvMulti.Items.Clear();
         }
 
+        private void btSaveList_Click(object sender, EventArgs e)
+        {
+            saveFileDialog1.Filter = "List File|*.txt";
+            if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+            {
+                using (StreamWriter sw = new StreamWriter(saveFileDialog1.FileName, false))
+                {
+                    foreach (ListViewItem lvi in lvMulti.Items)
+                    {
+                        sw.WriteLine(lvi.Tag as string);
+                    }
+                }
+            }
+        }
+
+        private void btLoadList_Click(object sender, EventArgs e)
+        {
+            openFileDialog1.Filter = "List File|*.txt";
+            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            {
+                openList(openFileDialog1.FileName);
+            }
+        }
+
         private void miDicomSorter_Click(object sender, EventArgs e)
         {
             new DicomSorter().Show();
@@ -1478,7 +1473,7 @@ namespace VELLENEX
 
         private void miDicomToPRAformat_Click(object sender, EventArgs e)
         {
-            new DicomToPRAformat().Show();
+            new DicomConverterForm().Show();
         }
     }
 }

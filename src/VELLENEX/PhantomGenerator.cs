@@ -165,7 +165,7 @@ namespace VELLENEX
                                         }
                                     }
 
-                                    float current = volume.GetFloatValue(0, k, j, i);
+                                    float current = volume.GetFloatValue(k, j, i, 0);
                                     volume.SetFloatValue(0, k, j, i, (float)((double)current + (double)(fillValue - current) * ((double)hits / (double)trials)));
                                 }
                             }

@@ -50,11 +50,11 @@ namespace VELLENEX
 
                 // 変更後のボリュームを作成
                 if (btAxi.Checked == true)
-                    v = v.Transform(x, y, z, ax, ay, az, frame, 0, 0, minSlicePosition, frame, nx, ny, maxSlicePosition);
+                    v = v.Transform(x, y, z, ax, ay, az, frame, 0, 0, minSlicePosition, frame, nx - 1, ny - 1, maxSlicePosition);
                 else if (btCor.Checked == true)
-                    v = v.Transform(x, y, z, ax, ay, az, frame, 0, minSlicePosition, 0, frame, nx, maxSlicePosition, nz);
+                    v = v.Transform(x, y, z, ax, ay, az, frame, 0, minSlicePosition, 0, frame, nx - 1, maxSlicePosition, nz - 1);
                 else
-                    v = v.Transform(x, y, z, ax, ay, az, frame, minSlicePosition, 0, 0, frame, maxSlicePosition, ny, nz);
+                    v = v.Transform(x, y, z, ax, ay, az, frame, minSlicePosition, 0, 0, frame, maxSlicePosition, ny - 1, nz - 1);
             }
 
             int tileNx, tileNy;

@@ -490,7 +490,7 @@ namespace VELLENEX
                 var label = Matrix.RegionGrowing2(v, 1.0, 1000);
                 Config.RegionGrowingIsAdaptive = origin;
 
-                for (var i = 0; i < Matrix.Length; i++)
+                for (var i = 0; i < label.Length; i++)
                 {
                     // Labels 2 and 3 become ROI value 1, label 1 becomes 2, and anything else is
                     // cleared.

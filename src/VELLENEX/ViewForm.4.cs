@@ -52,8 +52,8 @@ namespace VELLENEX
             }
             ret.Unit = "%";
 
-	        setMax(0, LEFT);
-	        setMin(0, -100);
+	        setMax(100, -1);
+	        setMin(-100, -1);
 
             this.replace(ret, -1);
         }
@@ -371,7 +371,7 @@ namespace VELLENEX
                     byte[] flags = this.Matrix.RegionGrowingOld(0, seed_point, roi, threshold_, 0x3e8);
                     int num_of_voxels = 0;
                     double totalvalue = 0.0;
-                    for (int j = 0; j < this.Matrix.Length; j++)
+                    for (int j = 0; j < flags.Length; j++)
                     {
                         // Flags 2 and 3 both count as part of the grown region.
                         if (flags[j] == 3 || flags[j] == 2)
@@ -395,7 +395,7 @@ namespace VELLENEX
 				{
 				    w.Write(report); 
 				}
-				System.Diagnostics.Process.Start(filepath);
+				ValvivioLib.OpenWithShell(filepath);
 
             }
         }
@@ -423,7 +423,7 @@ namespace VELLENEX
                 ret.CreateBlankVd();
                 // Every voxel of BrRoi.V is rewritten: 1 for the region (flags 2 and 3), 2 for
                 // flag 1, and 0 otherwise. Any earlier mask is replaced.
-                for (int i = 0; i < this.Matrix.Length; i++)
+                for (int i = 0; i < flags.Length; i++)
                 {
                     if (flags[i] == 3 || flags[i] == 2)
                     {
@@ -461,7 +461,7 @@ namespace VELLENEX
             {
                 return;
             }
-            int? row = InputBox.InputInt("Raws (vertical number of tiles)", TileX, 1, 8);
+            int? row = InputBox.InputInt("Raws (vertical number of tiles)", TileY, 1, 8);
             if (row == null)
             {
                 return;

@@ -33,6 +33,7 @@ namespace VELLENEX
                 ValvivioLib.Swap(ref start, ref end);
 
             Roi roi = getCurrentRoi();
+            if (roi == null) return;
             double max = ValvivioLib.Max(Matrix.GetFloatValues(roi));
             // The seed is the first ROI point that holds the maximum value. Exact float equality
             // works because max is read from the same values. If the ROI is empty, no point is
@@ -68,7 +69,7 @@ namespace VELLENEX
                     var res = Matrix.RegionGrowing2(seed_ad, thresh);
                     int np = 0;
                     double sumSUV = 0;
-                    for (int i = 0; i < Matrix.Length; i++)
+                    for (int i = 0; i < res.Length; i++)
                     {
                         if (res[i] == (byte)RegionGrowingState.Boundary ||
                             res[i] == (byte)RegionGrowingState.Grown)
@@ -126,6 +127,7 @@ namespace VELLENEX
         {
             // Seed = Point of Maximum SUV in roi
             Roi roi = getCurrentRoi();
+            if (roi == null) return;
             double max = ValvivioLib.Max(Matrix.GetFloatValues(roi));
             var seed = Array.Find(roi.GetAllPoint(), p => Matrix.GetFloatValue(p) == max);
 
@@ -141,7 +143,7 @@ namespace VELLENEX
             // Boundary and Grown voxels become the white mask, the seed is blue, and every other
             // voxel is cleared, so an earlier mask is fully replaced.
             var res = Matrix.RegionGrowing2(seed_ad, thresh);
-            for (int i = 0; i < Matrix.Length; i++)
+            for (int i = 0; i < res.Length; i++)
             {
                 if (res[i] == (byte)RegionGrowingState.Boundary ||
                     res[i] == (byte)RegionGrowingState.Grown)
@@ -612,7 +614,7 @@ namespace VELLENEX
             try
             {
                 var path = Constants.FilterDir + lbFilter.SelectedItem.ToString();
-                Process.Start(path);
+                ValvivioLib.OpenWithShell(path);
             }
             catch { }
         }
@@ -638,6 +640,7 @@ namespace VELLENEX
         private void btTbgdApply_Click(object sender, EventArgs e)
         {
             Roi roi = getCurrentRoi();
+            if (roi == null) return;
             var suv_values = Matrix.GetFloatValues(roi);
 
             //設定情報の読み込み

@@ -58,6 +58,17 @@ namespace VELLENEX {
 				}
 			}
 
+			public bool Redo() {
+				// Moves forward only while a later volume is kept, i.e. after Undo and before any Replace.
+				if ( currentHistoryNumber + 1 < historicalVolumes.Count ) {
+					currentHistoryNumber++;
+					return true;
+				}
+				else {
+					return false;
+				}
+			}
+
 			public void SetColorTable( string name ) {
 				System.Drawing.Color[] result;
 
@@ -137,6 +148,9 @@ namespace VELLENEX {
 
         private void btTbgdBacth_Click( object sender, EventArgs e ) {
             Roi selectedRoi = getCurrentRoi();
+            if ( selectedRoi == null ) {
+                return;
+            }
             var values = Matrix.GetFloatValues( selectedRoi, 0 );
 
             double? Ibgd = InputBox.InputDouble( "Input background (Ibgd)", Config.DefaultIbgd, 0, 100_000_000 );
@@ -201,6 +215,13 @@ namespace VELLENEX {
         }
 
 		private void miHann2Dfft_Click( object sender, EventArgs e ) {
+			double? fwhm = InputBox.InputDouble( "2D (XY) Hann filter FWHM (mm)", 5, 0.1, 100 );
+			if ( fwhm == null ) {
+				return;
+			}
+			int num = Matrix.Nz;
+			// As miGaussian3Dfft_Click: filtered with 128 slices, then trimmed back to Nz.
+			replace( Matrix.TrimZ( 0x80 ).Hann2Dfft( fwhm.Value, 10 ).TrimZ( num ), -1 );
 		}
 
 		#region ** Methods **

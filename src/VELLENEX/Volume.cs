@@ -153,6 +153,8 @@ namespace VELLENEX
             this.Ny = ny;
             this.Nz = nz;
             this.Nf = nf;
+            this.FrameDuration = new double[nf];
+            this.FrameStartTime = new double[nf];
             this.Px = px;
             this.Py = py;
             this.Pz = pz;
@@ -1089,6 +1091,35 @@ namespace VELLENEX
                 ret.Add(GetFloatValue(p.X, p.Y, p.Z, frame));
             return ret.ToArray();
         }
+        // Frame-less forms used by the viewer: frame 0 (GetGravityCenter: the middle frame, as Trim2).
+        public float[] GetFloatValues(Roi r)
+        {
+            return GetFloatValues(r, 0);
+        }
+        public float GetFloatValue(Point3D p3)
+        {
+            return GetFloatValue(p3, 0);
+        }
+        public int GetVAddress(int x, int y, int z)
+        {
+            return GetVAddress(x, y, z, 0);
+        }
+        public byte[] RegionGrowing2(int seed_ad, double thresh)
+        {
+            return RegionGrowing2(seed_ad, thresh, 1000);
+        }
+        public Point3D GetGravityCenter()
+        {
+            return GetGravityCenter(Nf / 2);
+        }
+        public float GetInterpolatedFloatValue_Standard(float x, float y, float z)
+        {
+            return GetInterpolatedFloatValue_Standard(x, y, z, 0);
+        }
+        public float GetInterpolatedFloatValue_Fastest(float x, float y, float z)
+        {
+            return GetInterpolatedFloatValue_Fastest(x, y, z, 0);
+        }
         public float GetMaxFloat()
         {
             float ret = ValvivioLib.Max(Vd);
@@ -1508,7 +1539,7 @@ namespace VELLENEX
         }
         public Volume TrimZ3(int nz)//Share Cereblum
         {
-            return XyzfLoop((x, y, z, f) => GetFloatValue(x, y, z + (Nz - nz) / 2, f), Nx, Ny, nz, Nf, 0, 0, (nz - Nz) / 2, 0, Nx - 1, Ny - 1, (nz + Nz) / 2 - 1, Nf - 1);
+            return XyzfLoop((x, y, z, f) => GetFloatValue(x, y, z + (Nz - nz) / 2, f), Nx, Ny, nz, Nf, 0, 0, Math.Max(0, (nz - Nz) / 2), 0, Nx - 1, Ny - 1, Math.Min(nz, (nz + Nz) / 2) - 1, Nf - 1);
         }
         public Volume TrimF(int start, int newNf)
         {
@@ -1567,7 +1598,7 @@ namespace VELLENEX
         }
         public Volume Reslice(float newPx, float newPy, float newPz)
         {
-            return this;
+            return Reslice2(0, newPx).Reslice2(1, newPy).Reslice2(2, newPz);
         }
         public Volume Reslice2(int axis, double newPixelSpacing)
         {
@@ -1992,12 +2023,13 @@ namespace VELLENEX
             }
             float ave = sum / n;
             float sd = (float)Math.Sqrt(ave2 / n - ave * ave);
+            Volume ret = CloneWithoutVd();
             for (int i = 0; i < Vd.Length; i++)
             {
-                Vd[i] = (Vd[i] - ave) / sd;
+                ret.Vd[i] = (Vd[i] - ave) / sd;
             }
-            Unit = "Z";
-            return this;
+            ret.Unit = "Z";
+            return ret;
         }
         public Volume Gaussian2D(double fwhm_mm, int n)
         {
@@ -2014,7 +2046,6 @@ namespace VELLENEX
             ret.CreateBlankVd();
             for (int f = 0; f < Nf; f++)
             {
-                f = Nf - 1;
                 for (int z = 0; z < Nz; z++)
                 {
                     for (int y = 0; y < Ny; y++)
@@ -2366,19 +2397,23 @@ namespace VELLENEX
 
         public Volume FreqFilter(Complex[] FI)
         {
-            Complex[] Fi = FFTCLASS.FFT3D(Complex.ToComplexArray(Vd), Nx, Ny, Nz, false);//順FFT
-            Complex[] FIO = new Complex[Fi.Length];
-
-            for (int i = 0; i < Length; i++)
-            {
-                FIO[i] = Fi[i] * FI[i];
-            }
-            Complex[] Io = FFTCLASS.FFT3D(FIO, Nx, Ny, Nz, true);//逆FFT
-
             var ret = CloneWithoutVd();
             ret.CreateBlankVd();
-            for (int i = 0; i < Length; i++)
-                ret.SetFloatValue(i, (float)Io[i].Re);
+            int n = Nx * Ny * Nz;
+            for (int f = 0; f < Nf; f++)
+            {
+                Complex[] Fi = FFTCLASS.FFT3D(Complex.ToComplexArray(Vd.Skip(f * n).Take(n).ToArray()), Nx, Ny, Nz, false);//順FFT (フレームごと)
+                Complex[] FIO = new Complex[Fi.Length];
+
+                for (int i = 0; i < n; i++)
+                {
+                    FIO[i] = Fi[i] * FI[i];
+                }
+                Complex[] Io = FFTCLASS.FFT3D(FIO, Nx, Ny, Nz, true);//逆FFT
+
+                for (int i = 0; i < n; i++)
+                    ret.SetFloatValue(f * n + i, (float)Io[i].Re);
+            }
             return ret;
         }
 

@@ -43,6 +43,35 @@ namespace Vallerix
 		}
 
 		/// <summary>
+		/// TallaVo の MainForm から: ファイルはそのまま、フォルダはサブフォルダまでのファイルを読む。
+		/// </summary>
+		public DicomReader(string[] paths, Form owner) : this(new List<FileInfo>(), owner)
+		{
+			foreach (string path in paths)
+			{
+				if (Directory.Exists(path))
+					fis.AddRange(new DirectoryInfo(path).GetFiles("*", SearchOption.AllDirectories));
+				else
+					fis.Add(new FileInfo(path));
+			}
+		}
+
+		/// <summary>
+		/// シリーズごとの配列で返します。読み込みが中止されたときは null（表示するものなし）。
+		/// </summary>
+		public Dicom[][] GetStudies()
+		{
+			try
+			{
+				return GetStudies(false).Select(l => l.ToArray()).ToArray();
+			}
+			catch (QuitRegisteringFilesException)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
 		/// 使用されているリソースに後処理を実行します。
 		/// </summary>
 		protected override void Dispose( bool disposing )

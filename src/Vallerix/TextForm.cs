@@ -6,16 +6,18 @@ namespace Vallerix
     /// <summary>
     /// Shows a string read-only, with a button that copies it to the clipboard.
     /// </summary>
-    public class TextForm : Form
+    public class TextBoxForm : Form
     {
         private System.ComponentModel.IContainer components = null;
         private TextBox textBox1;
         private Button btCopy;
         private Button btOk;
 
-        public TextForm() { InitializeComponent(); }
+        public TextBoxForm() { InitializeComponent(); }
 
-        public TextForm(string s)
+        public TextBox TextBox1 { get { return textBox1; } }
+
+        public TextBoxForm(string s)
         {
             InitializeComponent();
             textBox1.Text = s;
