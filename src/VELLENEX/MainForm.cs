@@ -851,9 +851,9 @@ namespace VELLENEX
                         ls.Add(sr.ReadLine());
                     }
                     // List files either hold full paths or bare names relative to the list's own
-                    // folder. Only the first line is tested for a backslash, and that choice is
-                    // applied to every line.
-                    if (ls.Count > 0 && !(ls[0].Contains('\\')))
+                    // folder. Only the first line is tested for a backslash (or a rooted path, as
+                    // Save List writes on Linux), and that choice is applied to every line.
+                    if (ls.Count > 0 && !(ls[0].Contains('\\') || Path.IsPathRooted(ls[0])))
                     {
                         dir = Path.GetDirectoryName(path) + @"\";
                     }
@@ -1016,7 +1016,7 @@ namespace VELLENEX
                     {
                         m = new Volume(path);
                     }
-                    Open(m);
+                    if (m.Vd != null) Open(m); // 単独の DICOM ファイルはメッセージだけで画像を持たない
                 }
             }
         }
@@ -1265,12 +1265,12 @@ namespace VELLENEX
 
         private void miOpenAppFolder_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(Application.StartupPath);
+            ValvivioLib.OpenWithShell(Application.StartupPath);
         }
 
         private void miOpenTempDir_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(Constants.TempDir);
+            ValvivioLib.OpenWithShell(Constants.TempDir);
         }
 
         private void miPhantomMaker_Click(object sender, EventArgs e)
@@ -1283,7 +1283,7 @@ namespace VELLENEX
             // The config file is opened in its associated program, and Config is reloaded when
             // that process exits. SynchronizingObject makes the Exited handler run on the UI
             // thread.
-            System.Diagnostics.Process p = System.Diagnostics.Process.Start(Constants.ConfigFile);
+            System.Diagnostics.Process p = ValvivioLib.OpenWithShell(Constants.ConfigFile);
             p.EnableRaisingEvents = true;
             p.SynchronizingObject = this;
             p.Exited += (x, y) => { Config.Load(); };
@@ -1329,9 +1329,7 @@ namespace VELLENEX
         {
             folderBrowserDialog1.SelectedPath = @"M:\DiamoxP2\DC_11Patients";
             folderBrowserDialog1.Description = "Multi-Matrix Form: Select Rest Folder";
-            // The dialog result is not checked, so Cancel still goes on using the preset
-            // SelectedPath.
-            folderBrowserDialog1.ShowDialog();
+            if (folderBrowserDialog1.ShowDialog() != DialogResult.OK) return;
             string t6 = folderBrowserDialog1.SelectedPath + "\\";
             Volume v1 = new Volume(t6 + "CBFdata");
             Volume v2 = new Volume(t6 + "Pdata");

@@ -816,6 +816,7 @@ namespace VELLENEX
             editor.ShowDialog();
             // The result is taken without checking how the dialog closed.
             this.TitleFormat = (string)editor.Result;
+            display();
         }
     }
 }

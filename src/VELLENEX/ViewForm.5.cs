@@ -177,6 +177,7 @@ namespace VELLENEX
             Point3D p = Matrix.GetGravityCenter();
             Roi roi = new Roi(p, 10, Roi.Shape.CircleA, "G");
             setRoi(roi);
+            display();
         }
 
         private void miMeanAllRoi_Click(object sender, EventArgs e)
@@ -436,6 +437,8 @@ namespace VELLENEX
                 }
             });
             f.Bgw.DoWork += new DoWorkEventHandler(act);
+            // The rotated volume replaces the shown one (Undo returns to the original for comparison).
+            f.Bgw.RunWorkerCompleted += (s, e2) => { if (!e2.Cancelled) replace(v, -1); };
             f.Owner = this;
             f.Show();
         }

@@ -362,7 +362,7 @@ namespace VELLENEX {
 			var surface = new Surface( Matrix, (float)th );
 			surface.MarchingCubes( path );
 
-			Process.Start( path );
+			ValvivioLib.OpenWithShell( path );
 		}
 
 

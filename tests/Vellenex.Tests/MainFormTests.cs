@@ -60,6 +60,7 @@ public class MainFormTests : IDisposable
     void Answer(string dialog, string path)
     {
         FileDialog fd = (FileDialog)typeof(MainForm).GetField(dialog, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mf);
+        fd.InitialDirectory = Path.GetDirectoryName(path); // Mono は無い ~/Desktop をモーダルで知らせて止まる
         Later(() =>
         {
             ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fd)).Text = path;

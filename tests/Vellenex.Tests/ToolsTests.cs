@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows.Forms;
 using VELLENEX;
+using Vellenex.Tests;
 using Xunit;
 
 // The Tools menu forms, each through its own handler (called by reflection, as a click would).
@@ -131,49 +131,14 @@ public class ToolsTests : IDisposable
         Assert.Equal(100, s.GetFloatValue(25, 25, 1, 0));   // under 150: baseline
     }
 
-    // Explicit VR little endian slice of the kind VELLENEXDicom.Dicom reads.
-    static void WriteDicom(string path, int image, double z, int n, Func<int, short> pixel)
-    {
-        Action<BinaryWriter, int, int, string, byte[]> el = (w, g, e, vr, v) =>
-        {
-            w.Write((ushort)g); w.Write((ushort)e); w.Write(Encoding.ASCII.GetBytes(vr));
-            if (vr == "OB" || vr == "OW") { w.Write((ushort)0); w.Write(v.Length); } else w.Write((ushort)v.Length);
-            w.Write(v);
-        };
-        Func<string, byte[]> s = x => Encoding.ASCII.GetBytes(x.Length % 2 == 1 ? x + " " : x);
-        using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-        {
-            w.Write(new byte[128]); w.Write(Encoding.ASCII.GetBytes("DICM"));
-            byte[] ts = Encoding.ASCII.GetBytes("1.2.840.10008.1.2.1\0");
-            el(w, 2, 0, "UL", BitConverter.GetBytes(8 + ts.Length));
-            el(w, 2, 0x10, "UI", ts);
-            el(w, 8, 0x103e, "LO", s("SERIES"));
-            el(w, 0x10, 0x10, "PN", s("TEST"));
-            el(w, 0x10, 0x20, "LO", s("ID01"));
-            el(w, 0x20, 0x0d, "UI", s("1.2.3"));
-            el(w, 0x20, 0x11, "IS", s("5"));
-            el(w, 0x20, 0x13, "IS", s(image.ToString()));
-            el(w, 0x20, 0x32, "DS", s("0\\0\\" + z));
-            el(w, 0x20, 0x37, "DS", s("1\\0\\0\\0\\1\\0"));
-            el(w, 0x28, 0x10, "US", BitConverter.GetBytes((ushort)n));
-            el(w, 0x28, 0x11, "US", BitConverter.GetBytes((ushort)n));
-            el(w, 0x28, 0x30, "DS", s("1.5\\1.5"));
-            el(w, 0x28, 0x100, "US", BitConverter.GetBytes((ushort)16));
-            el(w, 0x28, 0x1053, "DS", s("1"));
-            el(w, 0x7fe0, 0x10, "OW", Enumerable.Range(0, n * n).SelectMany(i => BitConverter.GetBytes(pixel(i))).ToArray());
-        }
-    }
-
     [Fact]
     public void DicomConverterReadsAFolderAndConvertsItToPra()
     {
         string d = Path.Combine(dir, "dcm");
         Directory.CreateDirectory(d);
         for (int k = 0; k < 5; k++)
-        {
-            int kk = k;
-            WriteDicom(Path.Combine(d, "IM" + (9 - k)), k + 1, k * 3, 8, i => (short)(100 + 10 * kk + i % 8));
-        }
+            ViewerTestDicom.Write(Path.Combine(d, "IM" + (9 - k)), "CT", 1, k + 1, k * 3, 1,
+                Enumerable.Range(0, 128 * 128).Select(i => (short)(100 + 10 * k + i % 128)).ToArray(), null);
         var f = new DicomConverterForm();
         ((TextBox)F(f, "tbPath")).Text = d;
         Click(f, "brRead_Click");
@@ -182,7 +147,7 @@ public class ToolsTests : IDisposable
         Answer(f, "saveFileDialog1", o);
         Click(f, "btProcess_Click");
         Volume v = new Volume(o);
-        Assert.Equal(new[] { 8, 8, 5 }, new[] { v.Nx, v.Ny, v.Nz });
+        Assert.Equal(new[] { 128, 128, 5 }, new[] { v.Nx, v.Ny, v.Nz });
         Assert.Equal(3f, v.Pz);
         Assert.Equal(135, v.GetFloatValue(5, 7, 3, 0));
     }
@@ -225,10 +190,10 @@ public class ToolsTests : IDisposable
     [Fact]
     public void DicomSorterCopiesIntoPatientSeriesFolders()
     {
-        WriteDicom(Path.Combine(dir, "IM1"), 1, 0, 4, i => 0);
+        ViewerTestDicom.Write(Path.Combine(dir, "IM1"), "MR", 3, 1, 0, 1, new short[128 * 128], null);
         var f = new DicomSorter();
         ((TextBox)F(f, "textBox1")).Text = dir;
         Click(f, "button1_Click");
-        Assert.True(File.Exists(Path.Combine(dir, "ID01SERIES", "IM1")));
+        Assert.True(File.Exists(Path.Combine(dir, "P0001_MR_SERIES_3_", "IM1")));   // ID + description, spaces to _
     }
 }

@@ -37,9 +37,15 @@ namespace VELLENEX.Helper
         {
             int nx = v.Nx, ny = v.Ny, nz = v.Nz;
 
-            float min = iso;
-            for (int i = 0; i < nx * ny * nz; i++) if (v.Vd[i] < min) min = v.Vd[i];
-            float outside = min - 1f;
+            // ボリュームの外の値: 背景 (最小値)。全体が iso 以上なら iso で折り返した値 (境界の面は半ボクセル外)
+            float min = float.MaxValue, max = float.MinValue;
+            for (int i = 0; i < nx * ny * nz; i++)
+            {
+                if (v.Vd[i] < min) min = v.Vd[i];
+                if (v.Vd[i] > max) max = v.Vd[i];
+            }
+            float outside = min < iso ? min : 2 * iso - max;
+            if (!(outside < iso)) outside = iso - 1 - Math.Abs(iso);
 
             var tris = new List<float>(); // 9 floats per triangle
             var p = new double[4, 3];
@@ -115,6 +121,8 @@ namespace VELLENEX.Helper
 
         private double[] edge(double[,] p, float[] val, int i, int j)
         {
+            // 隣の四面体と同じ点になるよう，常に値の大きい側から補間する
+            if (val[i] < val[j]) { int k = i; i = j; j = k; }
             double t = (iso - val[i]) / (double)(val[j] - val[i]);
             return new double[] {
                 p[i, 0] + t * (p[j, 0] - p[i, 0]),
