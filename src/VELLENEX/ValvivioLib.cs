@@ -168,7 +168,7 @@ namespace VELLENEX
                 // Mono (Linux) はシェル実行でファイルやフォルダを開けないので、デスクトップの xdg-open に渡す
                 try
                 {
-                    return Process.Start(new ProcessStartInfo("xdg-open", "\"" + path + "\"") { UseShellExecute = false });
+                    return Process.Start(new ProcessStartInfo("xdg-open", "\"" + path.Replace('\\', Path.DirectorySeparatorChar) + "\"") { UseShellExecute = false });
                 }
                 catch (Win32Exception)
                 {

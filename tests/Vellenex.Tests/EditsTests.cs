@@ -39,8 +39,7 @@ public class EditsTests : IDisposable
     // background 100 + frame; a ball at (20,14,6) of radius 4 with value 1000 - 100 * distance
     static Volume Ball(int n, int nz, int nf)
     {
-        // as if opened from a file in the temporary folder (the mask dialogs start beside it)
-        var v = new Volume(n, n, nz, nf, 2, 2, 3) { PatientName = "Phantom", Fullpath = Path.Combine(Path.GetTempPath(), "phantom.pra") };
+        var v = new Volume(n, n, nz, nf, 2, 2, 3) { PatientName = "Phantom" };
         for (int fr = 0; fr < nf; fr++) for (int z = 0; z < nz; z++) for (int y = 0; y < n; y++) for (int x = 0; x < n; x++)
                         v.SetFloatValue(fr, x, y, z, Value(x, y, z, fr));
         return v;
@@ -265,9 +264,12 @@ public class EditsTests : IDisposable
         }
         finally { Config.RegionGrowingIsAdaptive = adaptive; }
 
-        // the mask through a .msk file, then a Talairach label into it
-        string msk = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".msk");
-        string td = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".td.txt");
+        // the mask through a .msk file, then a Talairach label into it. The volume is taken as opened
+        // from an empty folder, where the file dialogs start (Mono's dialog hangs making thumbnails in a full /tmp).
+        string dir = Path.Combine(Path.GetTempPath(), "edits" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        M.Fullpath = Path.Combine(dir, "phantom.pra");
+        string msk = Path.Combine(dir, "phantom.msk"), td = Path.Combine(dir, "xyz.td.txt");
         try
         {
             byte[] saved = (byte[])Mask.Clone();
@@ -284,7 +286,7 @@ public class EditsTests : IDisposable
             Assert.Equal(1, Mask.Count(m => m == (byte)MaskColor.White));
             Assert.Equal((byte)MaskColor.White, Mask[M.GetVAddress(10, 11, 3)]);
         }
-        finally { File.Delete(msk); File.Delete(td); }
+        finally { Directory.Delete(dir, true); }
     }
 
     [Fact]
