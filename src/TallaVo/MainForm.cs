@@ -2161,11 +2161,7 @@ namespace TallaVo
 		}
 
 		private void menuItemOpenReadme_Click(object sender, System.EventArgs e)
-		{
-			string readme = Path.Combine(Application.StartupPath, "readme.txt");
-			// Mono (Linux) の Process.Start は文書ファイルを開けないので、xdg-open に渡す
-			if (Environment.OSVersion.Platform == PlatformID.Unix) System.Diagnostics.Process.Start("xdg-open", "\"" + readme + "\"");
-			else System.Diagnostics.Process.Start(readme);
+		{			VELLENEX.ValvivioLib.OpenWithShell(Application.StartupPath + @"\readme.txt");
 		}
 
 		private void sort(string criterion)
