@@ -306,6 +306,8 @@ namespace VELLENEX
             Ny = getShort(44);
             Nz = getShort(46);
             Nf = getShort(48);
+            FrameDuration = new double[Nf];
+            FrameStartTime = new double[Nf];
             Px = getFloat(80);
             Py = getFloat(84);
             Pz = getFloat(88);

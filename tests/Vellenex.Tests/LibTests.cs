@@ -48,6 +48,27 @@ namespace Vellenex.Tests
 				Assert.InRange(r.Vd[i] - v.Vd[i], -step, step);
 		}
 
+		// A 3-frame Analyze file (int16 and float32) opens with one frame-time row a frame: Property
+		// lists them, Trim frames keeps frames 1-2, and Save as PRA reopens with those frames.
+		[Fact]
+		public void Analyze_MultiFrame_PropertyTrimAndSaveAsPra()
+		{
+			var v = new Volume(4, 3, 2, 3);
+			for (int i = 0; i < v.Length; i++) v.Vd[i] = i % 7;
+			v.SaveAsAnalyze(Path.Combine(dir, "s"));
+			v.SaveAsAnalyzeFloat(Path.Combine(dir, "f"));
+			foreach (string name in new[] { "s.hdr", "f.hdr" })
+			{
+				var r = new Volume(Path.Combine(dir, name));
+				Assert.Contains("\r\n#2\t", r.ToString());
+				r.TrimF(1, 2).SaveAsPRAformat(Path.Combine(dir, "t.pra"));
+				var t = new Volume(Path.Combine(dir, "t.pra"));
+				Assert.Equal(2, t.Nf);
+				for (int i = 0; i < t.Vd.Length; i++)
+					Assert.Equal(v.Vd[24 + i], t.Vd[i], 3);
+			}
+		}
+
 		// Blank lines (a trailing newline too) are no rows: the colour table parses every row as numbers.
 		[Fact]
 		public void ReadTextTable_SkipsBlankLines_ShippedRainbowHas256Colours()
