@@ -50,6 +50,21 @@ namespace VELLENEX
             FormClosed += (s, e) => timer.Stop();
         }
 
+        /// <summary>
+        /// 一覧を表示し、全タスクが終わるまで表示と主画面のログを更新しながら待ってから戻る。
+        /// 呼び出し元の次の段階は、タスクの書いたファイルを開く。
+        /// </summary>
+        public new void Show()
+        {
+            base.Show();
+            while (items == null ? !IsDisposed : items.Exists(t => t.Status != TaskItem.TaskStatus.Complete))
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            if (timer.Enabled) updateList();
+        }
+
         private void QueueManager_Shown(object sender, EventArgs e)
         {
             items = new List<TaskItem>(Tasks);

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -77,8 +76,9 @@ public class CbfTests : IDisposable
         return Path.Combine(dir, "gas.txt");
     }
 
-    // Next: CBV, then CBF slice tasks run by QueueManager (CBF.qvd ×100 = 1.05·K1, _P = p in every
-    // task's slices); Single thread: OEF/CMRO2 at once; Cancel closes.
+    // Next with CBV, CBF and OEF ticked: the CBF slice tasks run in QueueManager, whose Show comes back
+    // when they are complete, so OEF/CMRO2 read the written CBF (CBF.qvd ×100 = 1.05·K1, _P = p in every
+    // task's slices); Single thread (CBF, OEF) gives the same maps; Cancel closes.
     [Fact]
     public void GasSlowBolus_NextQueueThenSingleThread_MapsMatchModel()
     {
@@ -87,25 +87,26 @@ public class CbfTests : IDisposable
         Drop(form, MakeGasStudy());
         Field<NumericUpDown>(form, "numFirstSlice").Value = 0;
         Field<NumericUpDown>(form, "numLastSlice").Value = 1;
+        Field<CheckBox>(form, "chbOef").Checked = true;
         Call(form, "btNext_Click");
         var queue = Application.OpenForms.OfType<QueueManager>().Single();
-        var sw = Stopwatch.StartNew();
-        while (queue.Tasks.Any(t => t.Status != TaskItem.TaskStatus.Complete) && sw.ElapsedMilliseconds < 60000) Application.DoEvents();
 
         Assert.Equal(new[] { "CBF00-00", "CBF01-01" }, queue.Tasks.Select(t => t.Name));
+        Assert.All(queue.Tasks, t => Assert.Equal(TaskItem.TaskStatus.Complete, t.Status));
         Near(4.03, Path.Combine(dir, "CBV.qvd"), 0, 0, 0.001);
         for (int z = 0; z < 2; z++)
         {
             Near(1.05 * 50, Path.Combine(dir, "CBF.qvd"), 3, z, 0.5);
             Near(0.8, Path.Combine(dir, "CBF.qvd_P"), 3, z, 0.01);
         }
-
-        Field<CheckBox>(form, "chbCbv").Checked = false;
-        Field<CheckBox>(form, "chbCbf").Checked = false;
-        Field<CheckBox>(form, "chbOef").Checked = true;
-        Call(form, "btSingleThread_Click");
         Near(0.4, Path.Combine(dir, "OEF.qvd"), 1, 1, 0.005);
         Near(1.39 * 13.6 * 0.979 * 0.4 * 0.315, Path.Combine(dir, "CMRO2.qvd"), 1, 1, 0.03);
+        float[] oef = new Volume(Path.Combine(dir, "OEF.qvd")).Vd, cmro2 = new Volume(Path.Combine(dir, "CMRO2.qvd")).Vd;
+
+        Field<CheckBox>(form, "chbCbv").Checked = false;
+        Call(form, "btSingleThread_Click");
+        Assert.Equal(oef, new Volume(Path.Combine(dir, "OEF.qvd")).Vd);
+        Assert.Equal(cmro2, new Volume(Path.Combine(dir, "CMRO2.qvd")).Vd);
 
         Field<Button>(form, "btCancel").PerformClick();
         Assert.True(form.IsDisposed);
