@@ -217,7 +217,7 @@ namespace VELLENEX
 				string s = item.ToString();
 				try
 				{
-					Volume v = new Volume(s).Reslice(px, py, pz);
+					Volume v = new Volume(s).Reslice2(0, px).Reslice2(1, py).Reslice2(2, pz);
 					v.SaveAsPRAformat(s + "_resliced");
 					MainForm.Report(string.Format("Resliced {0} into {1}x{2}x{3} ({4}x{5}x{6} mm).", s, v.Nx, v.Ny, v.Nz, v.Px, v.Py, v.Pz));
 				}

@@ -22,7 +22,8 @@ namespace VELLENEX{
 			List<Dicom> dcms = new List<Dicom>();
 			Dictionary<int, string> seriesIdPairs = new Dictionary<int, string>();
 			DirectoryInfo di = new DirectoryInfo(tbPath.Text);
-			saveFileDialog1.InitialDirectory = (di.Parent ?? di).FullName;
+			// Parent is null for a drive root, which makes this line throw.
+			saveFileDialog1.InitialDirectory = di.Parent.FullName;
 			
 			int i = 0;
 			foreach(FileInfo fi in di.GetFiles()){

@@ -1329,7 +1329,9 @@ namespace VELLENEX
         {
             folderBrowserDialog1.SelectedPath = @"M:\DiamoxP2\DC_11Patients";
             folderBrowserDialog1.Description = "Multi-Matrix Form: Select Rest Folder";
-            if (folderBrowserDialog1.ShowDialog() != DialogResult.OK) return;
+            // The dialog result is not checked, so Cancel still goes on using the preset
+            // SelectedPath.
+            folderBrowserDialog1.ShowDialog();
             string t6 = folderBrowserDialog1.SelectedPath + "\\";
             Volume v1 = new Volume(t6 + "CBFdata");
             Volume v2 = new Volume(t6 + "Pdata");

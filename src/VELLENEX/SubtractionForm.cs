@@ -172,7 +172,7 @@ namespace VELLENEX
 		}
 
 		/// <summary>
-		/// 2 つのボリュームを変換して差分を計算し、差分を V1 の横に PRA 形式で保存して、3 つとも表示する。
+		/// 2 つのボリュームを変換して差分を計算し、3 つとも表示する。
 		/// </summary>
 		private void btSubtract_Click(object sender, System.EventArgs e)
 		{
@@ -180,10 +180,7 @@ namespace VELLENEX
 			lv.Add(transformed(tbPath1.Text, tbParams1));
 			lv.Add(transformed(tbPath2.Text, tbParams2));
 
-			Volume[] result = Subtraction(lv);
-			result[2].SaveAsPRAformat(tbPath1.Text + "_subtraction");
-			MainForm.Report("Saved " + tbPath1.Text + "_subtraction");
-			new ViewForm(result).Show();
+			new ViewForm(Subtraction(lv)).Show();
 		}
 
 		private static Volume transformed(string path, TextBox[] tbs)

@@ -33,7 +33,6 @@ namespace VELLENEX
                 ValvivioLib.Swap(ref start, ref end);
 
             Roi roi = getCurrentRoi();
-            if (roi == null) return;
             double max = ValvivioLib.Max(Matrix.GetFloatValues(roi));
             // The seed is the first ROI point that holds the maximum value. Exact float equality
             // works because max is read from the same values. If the ROI is empty, no point is
@@ -127,7 +126,6 @@ namespace VELLENEX
         {
             // Seed = Point of Maximum SUV in roi
             Roi roi = getCurrentRoi();
-            if (roi == null) return;
             double max = ValvivioLib.Max(Matrix.GetFloatValues(roi));
             var seed = Array.Find(roi.GetAllPoint(), p => Matrix.GetFloatValue(p) == max);
 
@@ -643,7 +641,6 @@ namespace VELLENEX
         private void btTbgdApply_Click(object sender, EventArgs e)
         {
             Roi roi = getCurrentRoi();
-            if (roi == null) return;
             var suv_values = Matrix.GetFloatValues(roi);
 
             //設定情報の読み込み

@@ -148,9 +148,6 @@ namespace VELLENEX {
 
         private void btTbgdBacth_Click( object sender, EventArgs e ) {
             Roi selectedRoi = getCurrentRoi();
-            if ( selectedRoi == null ) {
-                return;
-            }
             var values = Matrix.GetFloatValues( selectedRoi, 0 );
 
             double? Ibgd = InputBox.InputDouble( "Input background (Ibgd)", Config.DefaultIbgd, 0, 100_000_000 );

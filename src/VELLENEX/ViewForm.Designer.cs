@@ -2136,50 +2136,6 @@ namespace VELLENEX
 			this.menuStrip1.PerformLayout();
 			this.ResumeLayout(false);
 			this.PerformLayout();
-			this.fillClutMenu();
-		}
-
-		/// <summary>
-		/// カラーテーブルのメニュー: Constants.ClutDir にあるファイル(.csv または画像、VolumeEx.SetColorTable が読む形式)を並べる
-		/// </summary>
-		private void fillClutMenu()
-		{
-			// Without the folder the menu simply stays empty.
-			if (!System.IO.Directory.Exists(Constants.ClutDir)) return;
-			var files = new System.IO.DirectoryInfo(Constants.ClutDir).GetFiles();
-			System.Array.Sort(files, (a, b) => string.CompareOrdinal(a.Name, b.Name));
-			foreach (var fi in files)
-			{
-				var item = new System.Windows.Forms.ToolStripMenuItem(fi.Name);
-				item.Click += new System.EventHandler(this.miClutItem_Click);
-				this.miClut.DropDownItems.Add(item);
-			}
-		}
-
-		/// <summary>
-		/// The item text is the file name in ClutDir; it becomes the colour table of the volume shown.
-		/// </summary>
-		private void miClutItem_Click(object sender, System.EventArgs e)
-		{
-			VolumeExs[CurrentVolumeNumber].SetColorTable(((System.Windows.Forms.ToolStripMenuItem)sender).Text);
-			display(null, null);
-		}
-
-		private void lbVolumes_SelectedIndexChanged(object sender, System.EventArgs e)
-		{
-			// -1 while the list is being cleared or filled; the current volume is kept then.
-			if (lbVolumes.SelectedIndex < 0) return;
-			CurrentVolumeNumber = lbVolumes.SelectedIndex;
-			display(null, null);
-		}
-
-		/// <summary>
-		/// Tool > Shift/Rotate...: shows the Shift/Rotation group (tab "Image correction") of the tool box.
-		/// </summary>
-		private void miShiftRotate_Click(object sender, System.EventArgs e)
-		{
-			panelLeftSide.Visible = miToolbox.Checked = true;
-			tabControl2.SelectedTab = tabPage6;
 		}
 	}
 }

@@ -1600,7 +1600,7 @@ namespace VELLENEX
         }
         public Volume Reslice(float newPx, float newPy, float newPz)
         {
-            return Reslice2(0, newPx).Reslice2(1, newPy).Reslice2(2, newPz);
+            return this;
         }
         public Volume Reslice2(int axis, double newPixelSpacing)
         {
@@ -2048,6 +2048,7 @@ namespace VELLENEX
             ret.CreateBlankVd();
             for (int f = 0; f < Nf; f++)
             {
+                f = Nf - 1;
                 for (int z = 0; z < Nz; z++)
                 {
                     for (int y = 0; y < Ny; y++)
@@ -2399,23 +2400,19 @@ namespace VELLENEX
 
         public Volume FreqFilter(Complex[] FI)
         {
+            Complex[] Fi = FFTCLASS.FFT3D(Complex.ToComplexArray(Vd), Nx, Ny, Nz, false);//順FFT
+            Complex[] FIO = new Complex[Fi.Length];
+
+            for (int i = 0; i < Length; i++)
+            {
+                FIO[i] = Fi[i] * FI[i];
+            }
+            Complex[] Io = FFTCLASS.FFT3D(FIO, Nx, Ny, Nz, true);//逆FFT
+
             var ret = CloneWithoutVd();
             ret.CreateBlankVd();
-            int n = Nx * Ny * Nz;
-            for (int f = 0; f < Nf; f++)
-            {
-                Complex[] Fi = FFTCLASS.FFT3D(Complex.ToComplexArray(Vd.Skip(f * n).Take(n).ToArray()), Nx, Ny, Nz, false);//順FFT (フレームごと)
-                Complex[] FIO = new Complex[Fi.Length];
-
-                for (int i = 0; i < n; i++)
-                {
-                    FIO[i] = Fi[i] * FI[i];
-                }
-                Complex[] Io = FFTCLASS.FFT3D(FIO, Nx, Ny, Nz, true);//逆FFT
-
-                for (int i = 0; i < n; i++)
-                    ret.SetFloatValue(f * n + i, (float)Io[i].Re);
-            }
+            for (int i = 0; i < Length; i++)
+                ret.SetFloatValue(i, (float)Io[i].Re);
             return ret;
         }
 

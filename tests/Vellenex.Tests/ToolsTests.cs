@@ -125,7 +125,9 @@ public class ToolsTests : IDisposable
         ((TextBox)F(f, "tbPath1")).Text = p1;
         ((TextBox)F(f, "tbPath2")).Text = p2;
         Click(f, "btSubtract_Click");
-        Volume s = new Volume(p1 + "_subtraction");
+        var shown = (System.Collections.IList)F(Application.OpenForms.OfType<ViewForm>().Single(), "VolumeExs");
+        Assert.Equal(3, shown.Count);
+        Volume s = (Volume)shown[2].GetType().GetProperty("Current").GetValue(shown[2]);
         Assert.Equal(50, s.Nx);
         Assert.Equal(225, s.GetFloatValue(25, 25, 0, 0));   // 400 - 1.1 * 250 + 100
         Assert.Equal(100, s.GetFloatValue(25, 25, 1, 0));   // under 150: baseline
