@@ -132,7 +132,7 @@ namespace VELLENEX {
           == DialogResult.No)
 	      { return;
 	      }
-			string[] item = tbData.Text.Replace("\r\n", "$").Split('$');
+			string[] item = tbData.Text.Replace("\r\n", "$").Replace('\n', '$').Split('$'); // 手で打った行は Mono では "\n" で区切られる
 			int ix = 0;
 			string dir = item[ix++];
 			string fnameC   = item[ix++];
@@ -198,7 +198,7 @@ namespace VELLENEX {
 		private void btCalc_Click(object sender, EventArgs e) {
 			// Lines are split via '$', so a '$' in the text also splits. Fewer than twelve lines
 			// or a non-number throws; lines after the twelfth are ignored.
-			string[] item = tbData.Text.Replace("\r\n", "$").Split('$');
+			string[] item = tbData.Text.Replace("\r\n", "$").Replace('\n', '$').Split('$'); // 手で打った行は Mono では "\n" で区切られる
 			int ix = 0;
 			string dir = item[ix++];
 			string fnameC   = item[ix++];

@@ -1159,7 +1159,7 @@ namespace VELLENEX
 
         private void miSelectAll_Click(object sender, EventArgs e)
         {
-            tbMain.SelectAll();
+            tbMain.Select(0, tbMain.TextLength); // Mono の SelectAll は何も選ばないことがあるので、全体を Select で選ぶ
         }
 
         private void miCopy_Click(object sender, EventArgs e)

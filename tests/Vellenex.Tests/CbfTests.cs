@@ -158,5 +158,12 @@ public class CbfTests : IDisposable
         Assert.Equal(0.4, new Volume(Path.Combine(dir, "OEF.vol")).Vd[7], 4);
         Assert.Equal(0.5 * 0.4 * 1.39 * 13.6 * 0.979, new Volume(Path.Combine(dir, "CMRO2.vol")).Vd[7], 3);
         Assert.Equal(text, File.ReadAllText(Path.Combine(dir, "info.txt")));
+
+        // the same lines typed in the box (Mono separates them with "\n") give the same maps
+        byte[] cmro2 = File.ReadAllBytes(Path.Combine(dir, "CMRO2.vol"));
+        File.Delete(Path.Combine(dir, "CMRO2.vol"));
+        Field<TextBox>(form, "tbData").Text = text.Replace("\r\n", "\n");
+        Call(form, "btCalc_Click");
+        Assert.Equal(cmro2, File.ReadAllBytes(Path.Combine(dir, "CMRO2.vol")));
     }
 }

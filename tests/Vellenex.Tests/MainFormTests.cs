@@ -171,9 +171,14 @@ public class MainFormTests : IDisposable
     }
 
     [Fact]
-    public void EditCopyAllPutsLogOnClipboard()
+    public void EditSelectAllCopyAndCopyAllPutTheLogOnClipboard()
     {
         MainForm.Report("log line");
+        Call("miSelectAll_Click");
+        Call("miCopy_Click");
+        Assert.Contains("log line", Clipboard.GetText());
+        Assert.StartsWith("Welcome!", Clipboard.GetText());
+        Clipboard.SetText("-");
         Call("miCopyAll_Click");
         Assert.Contains("log line", Clipboard.GetText());
     }
