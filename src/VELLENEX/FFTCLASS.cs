@@ -195,6 +195,7 @@ namespace VELLENEX
         static void test4()
         {
             byte[,] data = LoadByteImage("test.bmp");
+            if (data == null) return;
 
             int width = data.GetLength(0);
             int height = data.GetLength(1);
@@ -208,8 +209,7 @@ namespace VELLENEX
             }
             double[,] smooth = smoothing(input);
 
-            // This saves input rather than smooth under the name smoothing.bmp.
-            SaveBitmap("smoothing.bmp", input);
+            SaveBitmap("smoothing.bmp", smooth);
 
             Complex[,] in1 = new Complex[width, height];
             for (int y = 0; y < height; y++)
@@ -320,7 +320,7 @@ namespace VELLENEX
         }
         /// <summary>
         /// Converts each pixel to gray as the integer mean of R, G and B. Any failure, including a
-        /// missing file, prints a message and returns null, which callers then dereference.
+        /// missing file, prints a message and returns null.
         /// </summary>
         static byte[,] LoadByteImage(string filename)
         {
@@ -341,6 +341,7 @@ namespace VELLENEX
                             bmp.GetPixel(x, y).G) / 3);
                     }
                 }
+                bmp.Dispose();
                 return byteImg;
             }
             catch
@@ -421,6 +422,7 @@ namespace VELLENEX
                 // reports it.
                 Bitmap bmp = ConvertFromDoubleToBitmap(data);
                 bmp.Save(fileName, System.Drawing.Imaging.ImageFormat.Bmp);
+                bmp.Dispose();
             }
             catch
             {
