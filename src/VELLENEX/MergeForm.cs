@@ -129,7 +129,7 @@ namespace VELLENEX
 
 		private void MergeForm_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
 		{
-			e.Effect = DragDropEffects.All;
+			e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.All : DragDropEffects.None;
 		}
 
 		private void btMerge_Click(object sender, System.EventArgs e)
@@ -151,13 +151,17 @@ namespace VELLENEX
 			//ボタンを押せなく
 			btMerge.Enabled = false;
 
-			mergeAs(saveFileDialog1.FileName);
-
-
-            //カーソルを戻すぜ
-			Cursor = System.Windows.Forms.Cursors.Default;
-			//ボタンを押せるぜ
-			btMerge.Enabled = true;
+			try
+			{
+				mergeAs(saveFileDialog1.FileName);
+			}
+			finally
+			{
+				//カーソルを戻すぜ
+				Cursor = System.Windows.Forms.Cursors.Default;
+				//ボタンを押せるぜ
+				btMerge.Enabled = true;
+			}
 		}
 
 		/// <summary>
