@@ -22,8 +22,7 @@ namespace VELLENEX{
 			List<Dicom> dcms = new List<Dicom>();
 			Dictionary<int, string> seriesIdPairs = new Dictionary<int, string>();
 			DirectoryInfo di = new DirectoryInfo(tbPath.Text);
-			// Parent is null for a drive root, which makes this line throw.
-			saveFileDialog1.InitialDirectory = di.Parent.FullName;
+			saveFileDialog1.InitialDirectory = (di.Parent ?? di).FullName;
 			
 			int i = 0;
 			foreach(FileInfo fi in di.GetFiles()){
@@ -69,6 +68,7 @@ namespace VELLENEX{
 			showDicomList(dcms);
 		}
 		private void btOpen_Click(object sender, EventArgs e){
+			if (listView1.Items.Count == 0) return;
 			Volume v = openSub();
 			
 			ViewForm f = new ViewForm(new Volume[]{v});
@@ -77,6 +77,7 @@ namespace VELLENEX{
 		}
 		
 		private void btProcess_Click(object sender, EventArgs e){
+			if (listView1.Items.Count == 0) return;
 			saveFileDialog1.FileName = "notitle";
 			if (saveFileDialog1.ShowDialog() == DialogResult.Cancel) return;
 			
@@ -141,8 +142,8 @@ namespace VELLENEX{
 		
 		int test1(List<Dicom> dcms){
 			// Every slice must share the study UID and series ID of the first; one stray file
-			// makes the whole stack fail with -1. This indexes dcms[0] and dcms[1] below, so it
-			// needs at least two files.
+			// makes the whole stack fail with -1. A single file has no interslice vector, so it
+			// gives -1 too, and openSub then asks for the direction.
 			if(dcms.Any(d => d.StudyInstanceUID !=  dcms[0].StudyInstanceUID || d.SeriesID != dcms[0].SeriesID)){
 				writeLine("Various studies or serieses are contained. Not suitable for volume construction.");
 				return -1;
@@ -151,6 +152,7 @@ namespace VELLENEX{
 			}
 			
 			
+			if (dcms.Count < 2) return -1;
 			//test inter-slice distance
 			PointD3D t = dcms[1].ImagePosition - dcms[0].ImagePosition;
 			for (int ii=2;ii<dcms.Count;ii++){
@@ -283,10 +285,10 @@ namespace VELLENEX{
 			ret.DecayCorrection = dcm0.DecayCorrection;
 			ret.Dosage = dcm0.Dosage;
 			ret.StudyDescription = dcm0.StudyDescription;
-			// If the study description is empty, the series description is used instead. That
-			// keeps the "MET" check below from running on an empty value.
+			// If the study description is empty, the series description is used instead, and ""
+			// when the file has neither, so the "MET" check below also sees the series description.
 			if (dcm0.StudyDescription == null || dcm0.StudyDescription == ""){
-				ret.StudyDescription = dcm0.SeriesDescription;
+				ret.StudyDescription = dcm0.SeriesDescription ?? "";
 			}
 			if(dcm0.InjectionTime != null && dcm0.AcquisitionTime != null){
 				ret.DoseStartTime = ValvivioLib.GetOldStyleDatetime(dcm0.StudyDate, dcm0.InjectionTime);
@@ -330,7 +332,7 @@ namespace VELLENEX{
 		}
 		
 		private void DicomConverterForm_DragEnter(object sender, DragEventArgs e){
-			e.Effect = DragDropEffects.All;
+			e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.All : DragDropEffects.None;
 		}
 		
 		void save(Volume v, string filename, int type){
@@ -493,6 +495,7 @@ namespace VELLENEX{
 		}
 
 		void btTestC11F18_Click(object sender, EventArgs e){
+			if (listView1.Items.Count == 0) return;
 			saveFileDialog1.FileName = "notitle";
 			if (saveFileDialog1.ShowDialog() == DialogResult.Cancel) return;
 

@@ -155,6 +155,29 @@ public class ToolsTests : IDisposable
     }
 
     [Fact]
+    public void DicomConverterConvertsASingleSliceWithoutDescriptions()
+    {
+        string d = Path.Combine(dir, "one"), p = Path.Combine(d, "IM1");
+        Directory.CreateDirectory(d);
+        ViewerTestDicom.Write(p, "CT", 1, 1, 0, 1, Enumerable.Range(0, 128 * 128).Select(i => (short)(100 + i % 128)).ToArray(), null);
+        byte[] b = File.ReadAllBytes(p);   // no series description either: its tag (0008,103E) becomes (0008,1040)
+        b[Enumerable.Range(0, b.Length).First(i => b[i] == 8 && b[i + 1] == 0 && b[i + 2] == 0x3E && b[i + 3] == 0x10) + 2] = 0x40;
+        File.WriteAllBytes(p, b);
+        var f = new DicomConverterForm();
+        ((TextBox)F(f, "tbPath")).Text = d;
+        Click(f, "brRead_Click");
+        string o = Path.Combine(dir, "pra");
+        Answer(f, "saveFileDialog1", o);
+        Timer t = new Timer { Interval = 300 };   // then the direction prompt: OK (axial)
+        t.Tick += (s, e) => { InputBox ib = Application.OpenForms.OfType<InputBox>().FirstOrDefault(); if (ib != null) { t.Stop(); Click(ib, "btOk_Click"); } };
+        t.Start();
+        try { Click(f, "btProcess_Click"); } finally { t.Stop(); }
+        Volume v = new Volume(o);
+        Assert.Equal(new[] { 128, 128, 1 }, new[] { v.Nx, v.Ny, v.Nz });
+        Assert.Equal(105, v.GetFloatValue(5, 7, 0, 0));
+    }
+
+    [Fact]
     public void MonteSphereBlendsIntoWhatIsAlreadyThere()
     {
         // A box of 1000 first; the sphere of the same value must leave its voxels at 1000.
