@@ -25,8 +25,13 @@ namespace VELLENEX
                 string s = die.SeriesDescription;
 
                 // Folder name is PatientID followed directly by SeriesDescription, with spaces
-                // made underscores: "123" and "T1 AX" give "123T1_AX".
-                string t = (p + s).Replace(' ', '_');
+                // made underscores: "123" and "T1 AX" give "123T1_AX". Path separators and other
+                // characters not allowed in a file name become underscores too ("T2/FLAIR" gives
+                // "T2_FLAIR"), and an underscore is added to a name of dots only or an empty one,
+                // so the folder always lies inside the chosen one.
+                string t = (p + s).Replace(' ', '_').Replace('\\', '_');
+                foreach (char c in Path.GetInvalidFileNameChars()) t = t.Replace(c, '_');
+                if (t.Trim('.') == "") t += "_";
 
                 DirectoryInfo ndi = new DirectoryInfo(di.FullName + "\\" + t);
 
@@ -34,9 +39,9 @@ namespace VELLENEX
                     ndi.Create();
 
 
-                // CopyTo without overwrite throws if the file already exists, which stops the
-                // loop.
-                fi.CopyTo(ndi.FullName + "\\" + fi.Name);
+                // A copy left by an earlier run is overwritten, so sorting the same folder again
+                // goes through every file.
+                fi.CopyTo(ndi.FullName + "\\" + fi.Name, true);
             }
 
         }

@@ -216,9 +216,11 @@ public class ToolsTests : IDisposable
     public void DicomSorterCopiesIntoPatientSeriesFolders()
     {
         ViewerTestDicom.Write(Path.Combine(dir, "IM1"), "MR", 3, 1, 0, 1, new short[128 * 128], null);
+        ViewerTestDicom.Write(Path.Combine(dir, "IM2"), "T2/FLAIR", 4, 1, 0, 1, new short[128 * 128], null);
         var f = new DicomSorter();
         ((TextBox)F(f, "textBox1")).Text = dir;
         Click(f, "button1_Click");
         Assert.True(File.Exists(Path.Combine(dir, "P0001_MR_SERIES_3_", "IM1")));   // ID + description, spaces to _
+        Assert.True(File.Exists(Path.Combine(dir, "P0001_T2_FLAIR_SERIES_4_", "IM2")));   // a slash too: one folder
     }
 }
