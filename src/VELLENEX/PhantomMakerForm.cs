@@ -316,9 +316,10 @@ namespace VELLENEX
         // 建設
         private void btConstruct_Click(object sender, EventArgs e)
         {
-            // The protocol text is passed as typed; parsing rules and error handling live in
+            // The protocol text is passed as typed, with the filter and parameter picked below it
+            // added as a last "Filter name,param" line; parsing rules and error handling live in
             // PhantomGenerator.
-            Volume v = PhantomGenerator.Generate(this.tbProtocol.Text);
+            Volume v = PhantomGenerator.Generate(this.tbProtocol.Text + "\r\nFilter " + cbFilter.Text + "," + tbFilterParam.Text);
             // Always the same temp file name, so each Construct points at the same path as the
             // previous one.
             v.Fullpath = Path.GetTempPath() + "phantom.v";

@@ -188,6 +188,19 @@ public class ToolsTests : IDisposable
     }
 
     [Fact]
+    public void PhantomMakerAppliesThePickedFilter()
+    {
+        var f = new PhantomMakerForm();
+        ((TextBox)F(f, "tbProtocol")).Text = "Matrix 24,24,24\r\nBackground 0\r\nBox 8,8,8,15,15,15,1000";
+        ((ComboBox)F(f, "cbFilter")).SelectedItem = "Gaussian";
+        ((TextBox)F(f, "tbFilterParam")).Text = "4";
+        Click(f, "btConstruct_Click");
+        var shown = (System.Collections.IList)F(Application.OpenForms.OfType<ViewForm>().Single(), "VolumeExs");
+        Volume v = (Volume)shown[0].GetType().GetProperty("Current").GetValue(shown[0]);
+        Assert.InRange(v.GetFloatValue(8, 12, 12, 0), 100, 900);   // the box edge is blurred
+    }
+
+    [Fact]
     public void MergeAddsTheVolumes()
     {
         string a = Phantom("a.vol"), b = Phantom("b.vol"), o = Path.Combine(dir, "merged");
