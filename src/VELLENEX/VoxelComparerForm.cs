@@ -44,6 +44,12 @@ namespace VELLENEX
 			Volume v1 = new Volume(textBox1.Text);
 			Volume v2 = new Volume(textBox2.Text);
 
+			// Both volumes are read with the same indices, as in the float compare.
+			if( v1.Nx != v2.Nx || v1.Ny != v2.Ny || v1.Nz != v2.Nz || v1.Nf != v2.Nf )
+			{
+				tbSummary.Text = "Different matrix sizes prevented further comparison.";
+				return;
+			}
 			// 最大値算出
 
 			float maxv1 = v1.GetMaxFloat();
@@ -65,11 +71,10 @@ namespace VELLENEX
 					{
 						for(int x=0;x<v1.Nx;x++)
 						{
-							// Each volume is divided by its own maximum before rounding. With a
-							// maximum of 100, a value of 60 becomes 1 and 40 becomes 0, so v
-							// compares these rounded ratios, not raw values.
-							int v = (short)Math.Round(v1.GetFloatValue(x,y,z,i)/maxv1)
-								- (short)Math.Round(v2.GetFloatValue(x,y,z,i)/maxv2);
+							// Each value is rounded to a short before the difference, so 60.4
+							// and 60 are equal here.
+							int v = (short)Math.Round(v1.GetFloatValue(x,y,z,i))
+								- (short)Math.Round(v2.GetFloatValue(x,y,z,i));
 
 							if( v != 0 )
 							{
@@ -87,6 +92,12 @@ namespace VELLENEX
 								if( v < dmin )
 								{
 									dmin = v;
+								}
+
+								// The relative difference against V1, as in the float compare.
+								if( Math.Abs(v)/v1.GetFloatValue(x,y,z,i) > rmax )
+								{
+									rmax = Math.Abs(v)/v1.GetFloatValue(x,y,z,i);
 								}
 
 								dn++;
@@ -184,7 +195,7 @@ namespace VELLENEX
 
 		private void textBox1_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
 		{
-			e.Effect = System.Windows.Forms.DragDropEffects.All;
+			e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? System.Windows.Forms.DragDropEffects.All : System.Windows.Forms.DragDropEffects.None;
 		}
 
 		private void textBox2_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
@@ -196,7 +207,7 @@ namespace VELLENEX
 
 		private void textBox2_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
 		{
-			e.Effect = System.Windows.Forms.DragDropEffects.All;
+			e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? System.Windows.Forms.DragDropEffects.All : System.Windows.Forms.DragDropEffects.None;
 		}
 
 		private void btOutput_Click(object sender, System.EventArgs e)
@@ -214,12 +225,12 @@ namespace VELLENEX
 				using(StreamWriter sw = new StreamWriter(saveFileDialog1.FileName, false))
 				{
 					// The fixed seed picks the same 10000 addresses on each run. Addresses are
-					// drawn from V1's length, used on V2 as well, and may repeat.
+					// drawn from the shorter length of V1 and V2, used on both, and may repeat.
 					Random r = new Random(100);
 					sw.WriteLine("address\tv1\tv2");
 					for(int i=0;i<10000;i++)
 					{
-						int adrs =r.Next(v1.Length);
+						int adrs =r.Next(Math.Min(v1.Length, v2.Length));
 
 						string s = string.Format("{0}\t{1}\t{2}", adrs, v1.GetFloatValue(adrs), v2.GetFloatValue(adrs));
 						sw.WriteLine(s);

@@ -223,6 +223,11 @@ public class ToolsTests : IDisposable
         ((TextBox)F(f, "textBox2")).Text = b;
         Click(f, "btCompareFloat_Click");
         Assert.Contains("Number of voxels with different values = 1,", ((TextBox)F(f, "tbSummary")).Text);
+        Click(f, "buttonCompare_Click");
+        Assert.StartsWith("N=1, dmax=0, dmin=-45,", ((TextBox)F(f, "tbSummary")).Text);   // 10 - 55
+        new Volume(24, 24, 20, 1, 2f, 2f, 2f).SaveAsPRAformat(b);
+        Click(f, "buttonCompare_Click");
+        Assert.Equal("Different matrix sizes prevented further comparison.", ((TextBox)F(f, "tbSummary")).Text);
     }
 
     [Fact]
