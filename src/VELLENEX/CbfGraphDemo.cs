@@ -76,6 +76,7 @@ namespace VELLENEX
         private void CbfGraphDemo_DragDrop(object sender, DragEventArgs e)
         {
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
+            if (files == null) return;
             tbInfoFile.Text = files[0];
         }
 

@@ -180,7 +180,7 @@ namespace VELLENEX {
 				if (oef<0) oef=0;
 				if (cbf*100<10) oef=0;
 				double cmro2 = cbf*oef*cCyO*Hb*SaO2*0.01;
-				int ax=-1, ay=-1;
+				int ax=-3, ay=-5;
 				CBV.SetFloatValue(0, x+ax, y+ay, z,  (float)(cbv*100));
 				CBF.SetFloatValue(0, x+ax, y+ay, z,  (float)(cbf*100));
 				OEF.SetFloatValue(0, x+ax, y+ay, z,  (float) oef);
@@ -323,6 +323,7 @@ namespace VELLENEX {
 		private void CbfSteadyState_DragDrop(object sender, DragEventArgs e) {
 			Activate();
 			string[] fileNames = (string[]) e.Data.GetData(DataFormats.FileDrop);
+			if (fileNames == null) return;
 			string fileToOpen = fileNames[0];    // don't deal with multiple files
 			System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(fileToOpen);
 			if (di.Exists) {

@@ -64,9 +64,8 @@ namespace VELLENEX
             // origin.
             m_co2count.Add(0);
             m_co2time.Add(0);
-            // Rows are read until a blank line; a CO2 section at the end of the file with no blank
-            // line after it runs past the list and throws.
-            while (list[tg].Trim() != "")
+            // Rows are read until a blank line or the end of the file.
+            while (tg < list.Count && list[tg].Trim() != "")
             {
                 string s = list[tg].Replace('\t', ' ').Trim();
                 // Collapses runs of spaces and tabs so Split yields time then count; ten passes
@@ -114,8 +113,7 @@ namespace VELLENEX
         }
         
         /// <summary>
-        /// Returns the line after an exact, case-sensitive header match. When absent it returns 0,
-        /// so callers read the first file line instead of failing outright.
+        /// Returns the line after an exact, case-sensitive header match. When absent it throws.
         /// </summary>
         private int search(string s)
         {
@@ -123,7 +121,7 @@ namespace VELLENEX
             {
                 if (list[i] == s) return i + 1;
             }
-            return 0;
+            throw new InvalidDataException("No " + s + " section in the information file.");
         }
 
         public string Directory { get { return path; } }

@@ -250,6 +250,7 @@ namespace VELLENEX
 
             // When several files are dropped, only the first one is used.
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
+            if (files == null) return;
             cbInfoFile.Text = files[0];
         }
 

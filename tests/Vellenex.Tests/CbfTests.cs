@@ -27,6 +27,13 @@ public class CbfTests : IDisposable
         typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] {
             new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { p }), 0, 0, 0, DragDropEffects.All, DragDropEffects.All) });
     }
+    // Answers the next message box with r.
+    static void Answer(DialogResult r)
+    {
+        var t = new Timer { Interval = 100 };
+        t.Tick += (s, e) => { var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"); if (box != null) { t.Dispose(); box.DialogResult = r; } };
+        t.Start();
+    }
     static void Near(double expected, string file, int x, int z, double tol)
     {
         Assert.InRange(new Volume(file).GetFloatValue(x, 1, z, 0), expected - tol, expected + tol);
@@ -129,9 +136,19 @@ public class CbfTests : IDisposable
         var g = Field<GraphPanel>(demo, "graphPanel1");
         Assert.Equal(g.Y1.Length, g.Y2.Length);
         Assert.True(g.Y1.Zip(g.Y2, (a, b) => Math.Abs(a - b)).Max() < 0.02 * g.Y1.Max());
+
+        // the same info file with its CO2 section last gives the same fit
+        string info = File.ReadAllText(Path.Combine(dir, "gas.txt"));
+        int c0 = info.IndexOf("[CO2]"), c1 = info.IndexOf("\r\n\r\n[O2]");
+        File.WriteAllText(Path.Combine(dir, "last.txt"), info.Remove(c0, c1 + 4 - c0) + info.Substring(c0, c1 + 2 - c0));
+        string text = Field<Label>(demo, "lblResult").Text;
+        Drop(demo, Path.Combine(dir, "last.txt"));
+        Call(demo, "btFit_Click");
+        Assert.Equal(text, Field<Label>(demo, "lblResult").Text);
     }
 
-    // Steady state: the 12-line text dropped as a file, Calc writes the four maps and info.txt.
+    // Steady state: the 12-line text dropped as a file, Calc writes the four maps and info.txt;
+    // Kato halves the 128x128x63 volumes and keeps the 55x55x31 block from (3,5).
     [Fact]
     public void CbfSteadyState_TextDropThenCalc_WritesMaps()
     {
@@ -141,7 +158,7 @@ public class CbfTests : IDisposable
         double poc = Bcg / (K / cbf + 1), poo = poc * (oef0 * (Bod / Bpd - Bcg / Bpg) + Bcg / Bpg) / (Bcg / Bpd);
         foreach (var v in new[] { Tuple.Create("co", cbv * Bcd * 0.85), Tuple.Create("o2", poo * 2.081), Tuple.Create("co2", poc * 2.081) })
         {
-            var vol = new Volume(2, 2, 2);
+            var vol = new Volume(128, 128, 63);
             for (int i = 0; i < vol.Length; i++) vol.Vd[i] = (float)(v.Item2 / 1.15);
             vol.SaveAsPRAformat(Path.Combine(dir, v.Item1));
         }
@@ -165,5 +182,9 @@ public class CbfTests : IDisposable
         Field<TextBox>(form, "tbData").Text = text.Replace("\r\n", "\n");
         Call(form, "btCalc_Click");
         Assert.Equal(cmro2, File.ReadAllBytes(Path.Combine(dir, "CMRO2.vol")));
+
+        Answer(DialogResult.Yes);
+        Field<Button>(form, "btCalcKato").PerformClick();
+        Assert.Equal(50, new Volume(Path.Combine(dir, "CBF.vol")).Vd[0], 3);
     }
 }
