@@ -39,14 +39,14 @@ namespace VELLENEX
 			double[]	errMatrix = new double[cbfMatrix.Length];
 
 			int i;
+			double[]	blood = new double[BloodData.Length];
 			for (i=0; i<BloodData.Length; i++)
 			{
-				// BloodData is rescaled in place, so each call divides the caller's array by 9.139
-				// again.
-				BloodData[i] = BloodData[i]/9.139;
+				// Rescaled into a copy, so the caller's array and later calls see the original values.
+				blood[i] = BloodData[i]/9.139;
 			}
 
-			this.cb = ValvivioLib.Interpolate(this.Times, BloodData);
+			this.cb = ValvivioLib.Interpolate(this.Times, blood);
 
 			// Forces 17 frames, so activity and times hold 18 points, with index 0 a zero point at
 			// t=0.

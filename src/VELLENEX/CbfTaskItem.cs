@@ -13,7 +13,7 @@ namespace VELLENEX
 
         public Volume Co2;
 
-        private static bool updating;
+        private static readonly object updating = new object();
 
         public override void Do()
         {
@@ -29,11 +29,10 @@ namespace VELLENEX
 
             string outFilePath = ProductFile;
 
-            while (updating) Thread.Sleep(100);
+            Monitor.Enter(updating);
 
             try
             {
-                updating = true;
                 Volume cbf = new Volume(outFilePath);
 
                 int i = 0;
@@ -72,12 +71,9 @@ namespace VELLENEX
 
                 cbf.SaveAsPRAformat(outFilePath + "_P");
             }
-            catch
-            {
-            }
             finally
             {
-                updating = false;
+                Monitor.Exit(updating);
             }
         }
     }
