@@ -64,6 +64,10 @@ namespace VELLENEX
             {
                 textBox1.AppendText("Aborted.");
             }
+            else if (e.Error != null)
+            {
+                textBox1.AppendText("Error: " + e.Error.Message);
+            }
             else
             {
                 textBox1.AppendText("Completed.");

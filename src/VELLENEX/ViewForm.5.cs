@@ -436,7 +436,7 @@ namespace VELLENEX
             });
             f.Bgw.DoWork += new DoWorkEventHandler(act);
             // The rotated volume replaces the shown one (Undo returns to the original for comparison).
-            f.Bgw.RunWorkerCompleted += (s, e2) => { if (!e2.Cancelled) replace(v, -1); };
+            f.Bgw.RunWorkerCompleted += (s, e2) => { if (!e2.Cancelled && e2.Error == null) replace(v, -1); };
             f.Owner = this;
             f.Show();
         }

@@ -94,13 +94,15 @@ public class EditsTests : IDisposable
             d.BeginInvoke((Action)ok.PerformClick);
         }
     }
-    void WaitForWorker()
+    string WaitForWorker()
     {
         var progress = Application.OpenForms.OfType<ProgressReportForm>().Last();
         var bgw = (BackgroundWorker)Get(progress, "Bgw");
         while (bgw.IsBusy) Application.DoEvents();
         Application.DoEvents();
+        string text = ((TextBox)Get(progress, "textBox1")).Text;
         progress.Close();
+        return text;
     }
     static void Collect(Control c, List<Control> l) { foreach (Control x in c.Controls) { l.Add(x); Collect(x, l); } }
 
@@ -250,6 +252,11 @@ public class EditsTests : IDisposable
             log.Delete();
             Assert.Equal(50, rows.Length);
             Assert.Equal(BallCount(v => v > 510).ToString(), rows[49].Split('\t')[1]);
+            // a patient name that is no file name: the log cannot be written, and the window says so
+            M.PatientName = "Phantom 1/2";
+            Click("miSearch2_Click", "100", "99", "1");
+            Assert.Contains("Error: ", WaitForWorker());
+            M.PatientName = "Phantom";
 
             // half maximum over a background of 100; TBGD with Ibgd 100, Ixx 0.7, e 0.5
             Array.Clear(Mask, 0, Mask.Length);
