@@ -49,8 +49,10 @@ namespace VELLENEX
         /// </summary>
         public void Draw(bool autoScale)
         {
+            Image old = base.Image;
             this.CreateImage(autoScale);
             base.Image = bitmap;
+            if (old != null) old.Dispose();
         }
 
         // 画像を作る
@@ -92,11 +94,12 @@ namespace VELLENEX
                 ymax = Math.Max(max2, max4);
                 ymin = Math.Min(min2, min4);
 
-                // All four limits pass through UpperRound, including the minima.
+                // Maxima round up with UpperRound; positive minima round down to one significant
+                // digit (0.034 → 0.03) and the others through UpperRound, so no point lies outside.
                 xmax = ValvivioLib.UpperRound(xmax);
-                xmin = ValvivioLib.UpperRound(xmin);
+                xmin = xmin > 0 ? xmin - xmin % Math.Pow(10, Math.Floor(Math.Log10(xmin))) : ValvivioLib.UpperRound(xmin);
                 ymax = ValvivioLib.UpperRound(ymax);
-                ymin = ValvivioLib.UpperRound(ymin);
+                ymin = ymin > 0 ? ymin - ymin % Math.Pow(10, Math.Floor(Math.Log10(ymin))) : ValvivioLib.UpperRound(ymin);
             }
 
             bitmap = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppRgb);
@@ -109,7 +112,7 @@ namespace VELLENEX
             Brush b = Brushes.Black;
 
             // キャンパスを全て白に
-            g.FillRectangle(new SolidBrush(Color.White), 0, 0, bitmap.Width, bitmap.Height);
+            g.FillRectangle(Brushes.White, 0, 0, bitmap.Width, bitmap.Height);
             // 座標軸
             g.DrawLine(p, GA.X, GA.Y, GA.X, GA.Bottom);
             g.DrawLine(p, GA.X, GA.Bottom, GA.Right, GA.Bottom);
@@ -157,6 +160,9 @@ namespace VELLENEX
                 g.DrawLines(graphLine, Pts2);
             }
             catch { }
+            g.Dispose();
+            normalLine.Dispose();
+            graphLine.Dispose();
         }
         
         // 座標変換

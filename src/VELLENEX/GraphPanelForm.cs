@@ -44,7 +44,9 @@ namespace VELLENEX
 		{
 			Graphics g = graphPanel1.CreateGraphics();
 			Font font = new Font("Times New Roman", 12, System.Drawing.FontStyle.Regular);
-			g.DrawString("TEST", font, new SolidBrush(Color.Black), 50, 50);
+			g.DrawString("TEST", font, Brushes.Black, 50, 50);
+			font.Dispose();
+			g.Dispose();
 		}
 
 		private void graphPanel1_SizeChanged(object sender, EventArgs e)

@@ -200,7 +200,7 @@ public class RoiExportTests : IDisposable
         Assert.Equal("0\t1\r\n1\t0", Report(() => Click("miHistogramRoi_Click")).Substring(0, 8));
         Assert.Equal("25\t5\t3\t26\t52", Report(() => Click("btScattergram_Click")).Split('\r')[0]);
         Assert.Equal("msec\tmax\tmean\r\n30000\t27\t26\r\n90000\t127\t126\r\n", Report(() => Click("btTac_Click")));
-        Assert.Single(Application.OpenForms.OfType<GraphPanelForm>());
+        Assert.InRange(Application.OpenForms.OfType<GraphPanelForm>().Single().graphPanel1.Ymin, 0, 26);   // the lowest mean is on the plot
 
         Rois.Clear();
         for (int i = 0; i < 9; i++) Rois.Add(Roi.Parse(string.Format("Box;{0},0,0;{0},{1},0;", i, i)));
