@@ -46,13 +46,13 @@ extern GpStatus GdipFlush(GpGraphics *graphics, int intention);
 
 /* ---------------------------------------------------------------- kernel32 */
 
-/* ビューアの tagMEMORYSTATUS と同じ並び (32 ビット整数 8 個) */
+/* Windows の MEMORYSTATUS と同じ並び (DWORD 2 個, SIZE_T 6 個) */
 typedef struct {
-	uint32_t dwLength, dwMemoryLoad, dwTotalPhys, dwAvailPhys,
-		dwTotalPageFile, dwAvailPageFile, dwTotalVirtual, dwAvailVirtual;
+	uint32_t dwLength, dwMemoryLoad;
+	size_t dwTotalPhys, dwAvailPhys, dwTotalPageFile, dwAvailPageFile, dwTotalVirtual, dwAvailVirtual;
 } MEMORYSTATUS;
 
-static uint32_t cap(unsigned long long v) { return v > 0x7FFFFFFFULL ? 0x7FFFFFFFU : (uint32_t)v; }
+static size_t cap(unsigned long long v) { return v > SIZE_MAX ? SIZE_MAX : (size_t)v; }
 
 /* /proc の "Name:   123 kB" 形式の値をバイトで返す。無ければ -1 */
 static long long proc_kb(const char *file, const char *name)

@@ -568,6 +568,8 @@ namespace TallaVo
 		private void buttonOK_Click(object sender, System.EventArgs e)
 		{
 			this.formToOption();
+			this.OK = true;
+			this.DialogResult = DialogResult.OK;
 			this.Close();
 		}
 
@@ -758,6 +760,7 @@ namespace TallaVo
 			if(c == int.MinValue)
 			{
 				// キャンセル
+				f.Dispose();
 				return;
 			}
 			f.Dispose();
@@ -769,6 +772,7 @@ namespace TallaVo
 			if(ww == int.MinValue)
 			{
 				// キャンセル
+				f.Dispose();
 				return;
 			}
 			f.Dispose();

@@ -134,6 +134,8 @@ namespace TallaVo
 		private int[] windowTable;				// メモリを使いまわして速度向上
 		private int lastWC;						// 前回のWC値
 		private int lastWW;						// 前回のWW値
+		private int lastRescaleIntercept;		// 前回の RescaleIntercept
+		private string lastPhotometric;			// 前回の PhotometricInterpretation
 		private Point initialMousePosition;		// マウスの初期位置
 		private Point lastMousePosition;		// 最後に描画したときのマウス位置
 		private Dicom outOfRangeDicom = Dicom.CreateOutOfRangeDicom();
@@ -293,6 +295,7 @@ namespace TallaVo
 			this.pOrig2 = SelectObject( pDdbSource, hDdb );
 			SetStretchBltMode( pDdbSource, (int)StretchMode.STRETCH_DELETESCANS );
 			g.ReleaseHdc( hdc );
+			g.Dispose();
 		}
 
 		private void releaseMyDdb()
@@ -407,6 +410,7 @@ namespace TallaVo
 				dicomOn.DispTag( this.getOpt().TagState, g, this.ClientSize.Width, this.ClientSize.Height,
 					this.getOpt().Fnt( "付帯情報" ), this.getOpt().Clr( "付帯情報" ), 0.9, this.getOpt().Kana, wc_, ww_, rate );
 				drawMathObject( g );
+				g.Dispose();
 			}
 
 			// DC に DDB の更新分を描いて終了
@@ -414,6 +418,7 @@ namespace TallaVo
 			IntPtr dc = g2.GetHdc();
 			BitBlt( dc, 0, 0, this.ClientSize.Width, this.ClientSize.Height, this.pDdbSource, 0, 0, TernaryRasterOperations.SRCCOPY );
 			g2.ReleaseHdc( dc );
+			g2.Dispose();
 		}
 
 		private void drawByGdiPlus( bool omitToBitmap )
@@ -528,7 +533,7 @@ namespace TallaVo
 		{
 			Dicom dicomOn = GetDicom( presentNo );
 
-			if( lastWC != wc || lastWW != ww )
+			if( lastWC != wc || lastWW != ww || lastRescaleIntercept != dicomOn.RescaleIntercept || lastPhotometric != dicomOn.PhotometricInterpretation )
 			{
 				setWindowTable( wc, ww );
 			}
@@ -592,6 +597,8 @@ namespace TallaVo
 			}
 			lastWC = wc;
 			lastWW = ww;
+			lastRescaleIntercept = dicomOn.RescaleIntercept;
+			lastPhotometric = dicomOn.PhotometricInterpretation;
 			int lb = wc - ww / 2 + 32768 - dicomOn.RescaleIntercept;
 			int ub = wc + ww / 2 + 32768 - dicomOn.RescaleIntercept;
 			double r = 256d / ww;
@@ -669,6 +676,10 @@ namespace TallaVo
 			Point orgScreen = PtoD( 0, 0 );
 			Point endScreen = PtoD( this.ClientSize.Width, this.ClientSize.Height );
 			Dicom dicomOn = GetDicom( presentNo );
+			if( orgScreen.X < 0 ) orgScreen.X = 0;
+			if( orgScreen.Y < 0 ) orgScreen.Y = 0;
+			if( endScreen.X > dicomOn.Columns - 1 ) endScreen.X = dicomOn.Columns - 1;
+			if( endScreen.Y > dicomOn.Rows - 1 ) endScreen.Y = dicomOn.Rows - 1;
 			if( dicomOn.PhotometricInterpretation.StartsWith( "MONOCHROME" ) )
 			{
 				for( int i = orgScreen.X; i <= endScreen.X; i++ )
@@ -880,7 +891,10 @@ namespace TallaVo
 					// 計測中の線を描く
 					draw( true );
 					Graphics g = this.CreateGraphics();
-					g.DrawLine( new Pen( this.getOpt().Clr( "計測情報" ) ), e.X, e.Y, initialMousePosition.X, initialMousePosition.Y );
+					Pen pen = new Pen( this.getOpt().Clr( "計測情報" ) );
+					g.DrawLine( pen, e.X, e.Y, initialMousePosition.X, initialMousePosition.Y );
+					pen.Dispose();
+					g.Dispose();
 				}
 			}
 			else if( e.Button == MouseButtons.Right )
@@ -922,7 +936,7 @@ namespace TallaVo
 			{
 				if( ( (MainForm)MdiParent ).LeftClickFunction == MainForm.LeftClickFunctions.Measure )
 				{
-					this.CreateGraphics();
+					this.CreateGraphics().Dispose();
 					PointF pEnd = PtoDf( new PointF( e.X, e.Y ) );
 					PointF pStart = PtoDf( initialMousePosition );
 					if( pEnd.X != pStart.X || pEnd.Y != pStart.Y )

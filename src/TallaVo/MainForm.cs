@@ -2221,7 +2221,7 @@ namespace TallaVo
 
 		private void timerMonitorFreeMemory_Tick(object sender, System.EventArgs e)
 		{
-			int freeMemoryMB = MyTools.freeMemory() / 1024 / 1024;
+			long freeMemoryMB = MyTools.freeMemory() / 1024 / 1024;
 			statusBarPanelFreeMemory.Text = freeMemoryMB.ToString() + "MB free";
 		}
 

@@ -13,33 +13,33 @@ namespace TallaVo
     public class MyTools
     {
         /// <summary>
-        /// Field order and the 32-bit int widths must match the layout GlobalMemoryStatus writes
-        /// into.
+        /// Field order and widths must match the layout GlobalMemoryStatus writes into: two 32-bit
+        /// ints, then six pointer-sized SIZE_T values.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
         public struct tagMEMORYSTATUS
         {
             public int dwLength;
             public int dwMemoryLoad;
-            public int dwTotalPhys;
-            public int dwAvialPhys;
-            public int dwTotalPageFile;
-            public int dwAvailPageFile;
-            public int dwTotalVirtual;
-            public int dwAvailVirtual;
+            public UIntPtr dwTotalPhys;
+            public UIntPtr dwAvialPhys;
+            public UIntPtr dwTotalPageFile;
+            public UIntPtr dwAvailPageFile;
+            public UIntPtr dwTotalVirtual;
+            public UIntPtr dwAvailVirtual;
         }
 
         [DllImport("kernel32.dll")]
         static extern private void GlobalMemoryStatus(ref tagMEMORYSTATUS lpBuffer);
 
-        public static int freeMemory()
+        public static long freeMemory()
         {
             tagMEMORYSTATUS x = new tagMEMORYSTATUS();
             // The API reads dwLength to know the buffer size, so it must be set before the call.
             x.dwLength = Marshal.SizeOf(x);
             GlobalMemoryStatus(ref x);
             // Available physical memory, in bytes, as reported by GlobalMemoryStatus.
-            int i = x.dwAvialPhys;
+            long i = (long)x.dwAvialPhys.ToUInt64();
             return i;
         }
 
@@ -118,6 +118,8 @@ namespace TallaVo
                 c = Math.Floor(c * 1000) / 1000;
                 s[i] = (string)lapTimeComment[i] + ":" + c;                
             }
+            lapTime.Clear();
+            lapTimeComment.Clear();
             return s;
         }
 
@@ -184,12 +186,12 @@ namespace TallaVo
 
         /// <summary>
         /// pix must be a complete BMP file image, header included, such as one built by BmpInit.
+        /// The stream is left open, as GDI+ reads from it for the bitmap's lifetime.
         /// </summary>
         public static Bitmap PixToBmp(Byte[] pix)
         {
             System.IO.MemoryStream ms = new MemoryStream(pix);
             Bitmap bmp = new Bitmap(ms);
-            ms.Close();
             return bmp;
         }
     }

@@ -114,10 +114,10 @@ namespace TallaVo
         {
             string OPTION_FULLPATH = Application.StartupPath + "\\" + OPTION_FILENAME;
             XmlSerializer serializer = new XmlSerializer(typeof(Option));
-            FileStream fs = new FileStream(OPTION_FULLPATH, FileMode.Open);
-            Option option = (Option)serializer.Deserialize(fs);
-            fs.Close();
-            return option;
+            using (FileStream fs = new FileStream(OPTION_FULLPATH, FileMode.Open))
+            {
+                return (Option)serializer.Deserialize(fs);
+            }
         }
 
         /// <summary>

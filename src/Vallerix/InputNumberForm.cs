@@ -120,7 +120,7 @@ namespace Vallerix
 				// Parsed with the current culture's number format.
 				n=double.Parse(textBox1.Text);
 			}
-			catch(FormatException)
+			catch(Exception ex) when (ex is FormatException || ex is OverflowException)
 			{
 				MessageBox.Show("数値を入力してください。","エラー",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				textBox1.SelectAll();

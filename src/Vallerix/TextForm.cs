@@ -25,8 +25,8 @@ namespace Vallerix
 
         private void btCopy_Click(object sender, EventArgs e)
         {
-            // SetText rejects an empty string, so this throws when the box is empty.
-            Clipboard.SetText(textBox1.Text);
+            // SetText rejects an empty string, so nothing is copied when the box is empty.
+            if (textBox1.Text.Length > 0) Clipboard.SetText(textBox1.Text);
         }
 
         private void btOk_Click(object sender, EventArgs e)

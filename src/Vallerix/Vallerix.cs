@@ -123,9 +123,9 @@ namespace Vallerix {
 
                 if (group == 2 && element == 0) {
                     // メタヘッダの「メタヘッダグループ長」をチェック
-                    int metalen = data[0];
-                    // Jumps past the rest of the group 0002 meta elements, using only the first
-                    // byte of the group length value as the byte count.
+                    int metalen = BitConverter.ToInt32(data, 0);
+                    // Jumps past the rest of the group 0002 meta elements, using the 32-bit group
+                    // length value as the byte count.
                     br.BaseStream.Seek(metalen, System.IO.SeekOrigin.Current);
                 }
 
@@ -168,16 +168,17 @@ namespace Vallerix {
             } else {
                 len = br.ReadInt32();
             }
-            // Values of 10000 bytes or more are left unread and shown as a single zero byte. The
-            // stream stays at the value's start, so this only works for the last element, as Pixel
-            // Data is.
-            if (len < 10000) {
+            // Values of 10000 bytes or more are skipped and shown as a single zero byte. An
+            // undefined length (-1, as a sequence may have) is shown the same way, and the stream
+            // stays at the value's start, so the items inside are listed as the next tags.
+            if (0 <= len && len < 10000) {
                 data = new byte[len];
                 for (int i = 0; i < len; i++) {
                     data[i] = br.ReadByte();
                 }
             } else {
                 data = new byte[]{0};
+                if (len > 0) br.BaseStream.Seek(len, System.IO.SeekOrigin.Current);
             }
         }
     }

@@ -51,20 +51,24 @@ public class StubsTests
 		}
 	}
 
-	// The free-memory panel's figure is the system's available memory (capped at 2 GB as the
-	// 32-bit API does); the counter ticks in ns for the lap timings.
+	// The free-memory panel's figure is the system's available memory, read through the Windows
+	// MEMORYSTATUS layout; the counter ticks in ns for the lap timings, and a second timed run
+	// reports only its own sections.
 	[Fact]
 	public void MyTools_FreeMemoryAndPerformanceCounter()
 	{
 		long avail = File.ReadLines("/proc/meminfo").Where(l => l.StartsWith("MemAvailable:"))
 			.Select(l => long.Parse(l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1]) * 1024).First();
-		int free = TallaVo.MyTools.freeMemory();
-		Assert.InRange(free, Math.Min(avail, int.MaxValue) - (256L << 20), Math.Min(avail + (256L << 20), int.MaxValue));
+		long free = TallaVo.MyTools.freeMemory();
+		Assert.InRange(free, avail - (256L << 20), avail + (256L << 20));
 
 		TallaVo.MyTools.PerformanceCounterLap("start");
 		System.Threading.Thread.Sleep(50);
 		TallaVo.MyTools.PerformanceCounterLap("sleep");
 		string[] laps = TallaVo.MyTools.PerformanceCounterStop();
 		Assert.InRange(double.Parse(laps[0].Split(':')[1]), 0.05, 0.5);
+		TallaVo.MyTools.PerformanceCounterLap("start");
+		TallaVo.MyTools.PerformanceCounterLap("read");
+		Assert.Equal(new[] { "read", "END" }, TallaVo.MyTools.PerformanceCounterStop().Select(l => l.Split(':')[0]).ToArray());
 	}
 }

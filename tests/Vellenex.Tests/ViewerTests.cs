@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using TallaVo;
 using Vellenex.Tests;
@@ -241,12 +242,14 @@ public class ViewerTests : IDisposable
         string[] answers = { "-600", "1500" };
         int n = 0;
         bool asked = false;
+        FormTriviewerOption shown = null;
         var answered = new HashSet<Form>();
         var t = new Timer { Interval = 150 };
         t.Tick += (s, e) =>
         {
             Form num = Application.OpenForms.OfType<Vallerix.InputNumberForm>().FirstOrDefault();
-            Form opt = Application.OpenForms.OfType<FormTriviewerOption>().FirstOrDefault();
+            var opt = Application.OpenForms.OfType<FormTriviewerOption>().FirstOrDefault();
+            shown = opt ?? shown;
             if (num != null && n < 2 && answered.Add(num)) { ((TextBox)F(num, "textBox1")).Text = answers[n++]; ((Button)F(num, "button1")).PerformClick(); }
             else if (num != null) return;
             else if (opt != null && !asked)
@@ -262,6 +265,7 @@ public class ViewerTests : IDisposable
         t.Start();
         Menu("menuItemOption");
         t.Dispose();
+        Assert.True(shown.OK && shown.DialogResult == DialogResult.OK);
         Menu("menuItemLungWindow");
         Assert.Equal(new[] { -600, 1500 }, new[] { ct.WC, ct.WW });
     }
@@ -273,6 +277,11 @@ public class ViewerTests : IDisposable
         ImageForm ct = Window("CT", 1);
         Menu("menuItemPixelMapping");
         Assert.True(ct.DoPixelMapping);
+        // 20 倍を超えて拡大し、画像の左上の角を窓の中へ移す (値は画像の中の画素だけに描く)
+        while ((float)F(ct, "rate") < 20) Menu("menuItemZoomUp");
+        Tool("toolBarButtonMoveImage");
+        Mouse(ct, "MouseDown", MouseButtons.Left, 0, 0);
+        Mouse(ct, "MouseMove", MouseButtons.Left, 1300, 1300);
         Menu("menuItemPixelMapping");
         Assert.False(ct.DoPixelMapping);
     }
@@ -331,15 +340,50 @@ public class ViewerTests : IDisposable
     }
 
     // GDI+ mode (精密): the CT body (40 HU at the file's window 40/400) is drawn mid-grey, not
-    // left transparent (black).
+    // left transparent (black). The next slice, stored with intercept -964, has its body at
+    // 100 HU and is drawn lighter at the same window.
     [Fact]
     public void GdiPlusPicture_ShowsImagePixels()
     {
+        string next = Path.Combine(dir, "ct1_1.dcm");
+        File.WriteAllText(next, File.ReadAllText(next, Encoding.GetEncoding(28591)).Replace("-1024 ", "-964  "), Encoding.GetEncoding(28591));
         Open(dir);
         ImageForm ct = Window("CT", 1);
         ct.Draw();
         Point p = ct.DtoP(64, 110);
         Assert.Equal(Color.FromArgb(128, 128, 128).ToArgb(), ((Bitmap)ct.BackgroundImage).GetPixel(p.X, p.Y).ToArgb() | unchecked((int)0xFF000000));
+        Call(ct, "ProcessDialogKey", Keys.Right);
+        Assert.Equal(Color.FromArgb(166, 166, 166).ToArgb(), ((Bitmap)ct.BackgroundImage).GetPixel(p.X, p.Y).ToArgb() | unchecked((int)0xFF000000));
+    }
+
+    // タグ一覧 (implicit VR): past a 262-byte meta group the data set's tags are listed, with the
+    // items of a sequence of undefined length in line.
+    [Fact]
+    public void TagList_ListsDataSetAfterLongMetaGroup()
+    {
+        string path = Path.Combine(dir, "implicit.dcm");
+        var meta = new BinaryWriter(new MemoryStream());
+        foreach (string m in new[] { "0002UI1.2.840.10008.5.1.4.1.1.2\0", "0003UI1.2.392.200036.9116.2.6.1.48.1214245415.1235452188.517436.20240105103015.1",
+            "0010UI1.2.840.10008.1.2\0", "0012UI1.2.392.200036.9116.2.6.1.48.1214245415.1235452188.517436.2\0", "0013SHTESTVIEWER_1_0_5_2024 ", "0016AECT_STATION_01 " })
+        {
+            meta.Write((ushort)2); meta.Write(Convert.ToUInt16(m.Substring(0, 4), 16)); meta.Write(Encoding.ASCII.GetBytes(m.Substring(4, 2))); meta.Write((ushort)(m.Length - 6)); meta.Write(Encoding.ASCII.GetBytes(m.Substring(6)));
+        }
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(new byte[128]); w.Write(Encoding.ASCII.GetBytes("DICM"));
+            w.Write((ushort)2); w.Write((ushort)0); w.Write(Encoding.ASCII.GetBytes("UL")); w.Write((ushort)4); w.Write((int)meta.BaseStream.Length); w.Write(((MemoryStream)meta.BaseStream).ToArray());
+            foreach (var el in new[] { Tuple.Create(0x00080060, 2, "CT"), Tuple.Create(0x00081140, -1, ""), Tuple.Create(unchecked((int)0xFFFEE000), -1, ""), Tuple.Create(0x00081150, 26, "1.2.840.10008.5.1.4.1.1.2\0"),
+                Tuple.Create(unchecked((int)0xFFFEE00D), 0, ""), Tuple.Create(unchecked((int)0xFFFEE0DD), 0, ""), Tuple.Create(0x00100010, 12, "YAMADA^TARO "), Tuple.Create(0x7FE00010, 4, "\0\0\0\0") })
+            {
+                w.Write((ushort)(el.Item1 >> 16)); w.Write((ushort)el.Item1); w.Write(el.Item2); w.Write(Encoding.ASCII.GetBytes(el.Item3));
+            }
+        }
+        using (var v = new Vallerix.DicomTagViewer(path))
+        {
+            var items = ((ListView)F(v, "listView1")).Items.Cast<ListViewItem>().ToList();
+            Assert.Equal(new[] { "0002 0000", "0008 0060", "0008 1140", "0008 1150", "0010 0010", "7FE0 0010" }, items.Where(i => !i.Text.StartsWith("F")).Select(i => i.Text + " " + i.SubItems[1].Text));
+            Assert.Equal("YAMADA^TARO ", items.Single(i => i.Text == "0010").SubItems[3].Text);
+        }
     }
 
     [Fact]
