@@ -304,7 +304,7 @@ namespace Vallerix
             // 
             // buttonChangeColor
             // 
-            this.buttonChangeColor.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.buttonChangeColor.DialogResult = System.Windows.Forms.DialogResult.None;
             this.buttonChangeColor.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.buttonChangeColor.Location = new System.Drawing.Point(244, 76);
             this.buttonChangeColor.Name = "buttonChangeColor";
@@ -685,6 +685,8 @@ namespace Vallerix
         private void buttonOK_Click(object sender, System.EventArgs e)
         {
             formToOption();
+            OK = true;
+            DialogResult = DialogResult.OK;
             Close();
         }
 
@@ -721,8 +723,9 @@ namespace Vallerix
                 opt.ToolBarButtonStructs[i].ToolTipText = listViewToolBarButtons.Items[i].SubItems[2].Text;
             }
             // The combo index maps through interpolationModes. Both lists must keep the same
-            // order: Nearest Neighbor, Bilinear, Bicubic.
-            opt.HowInterpolate = interpolationModes[cbInterpolation.SelectedIndex];
+            // order: Nearest Neighbor, Bilinear, Bicubic. With no selection the stored mode stays.
+            if (cbInterpolation.SelectedIndex >= 0)
+                opt.HowInterpolate = interpolationModes[cbInterpolation.SelectedIndex];
             opt.ToolBarTextExist = checkBoxToolBarTextExist.Checked;
         }
 
@@ -880,11 +883,15 @@ namespace Vallerix
             center = (int)f.GetNumber();
             // int.MinValue from GetNumber is taken as no input. The row is left as it was.
             if (center == int.MinValue)
+            {
+                f.Dispose();
                 return;
+            }
             f.Dispose();
             f = new InputNumberForm("ウィンドウ幅", "数値を入力してください。", width, 1, 10000);
             f.ShowDialog();
             width = (int)f.GetNumber();
+            f.Dispose();
             // If the width step gives no input, the new centre is discarded too. Both columns
             // change together or not at all.
             if (width == int.MinValue)

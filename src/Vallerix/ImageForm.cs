@@ -95,6 +95,8 @@ namespace Vallerix
         private int[] windowTable;
         private int lastWC;
         private int lastWW;
+        private int lastRescaleIntercept;
+        private string lastPhotometric;
 
         private Point initMousePos;
         private Point exMousePos;   //右ボタン短押しToWW/WC用
@@ -210,13 +212,17 @@ namespace Vallerix
                     case VallerixMain.LeftClickFunctions.Measure:
                         {
                             draw(true);
-                            this.CreateGraphics().DrawLine(new Pen(getOpt().Clr("計測情報")), e.X, e.Y, initMousePos.X, initMousePos.Y);
+                            using (Graphics g = this.CreateGraphics())
+                            using (Pen pen = new Pen(getOpt().Clr("計測情報")))
+                                g.DrawLine(pen, e.X, e.Y, initMousePos.X, initMousePos.Y);
                             break;
                         }
                     case VallerixMain.LeftClickFunctions.Rectangle:
                         {
                             draw(true);
-                            this.CreateGraphics().DrawRectangle(new Pen(getOpt().Clr("計測情報")), initMousePos.X, initMousePos.Y, e.X - initMousePos.X, e.Y - initMousePos.Y);
+                            using (Graphics g = this.CreateGraphics())
+                            using (Pen pen = new Pen(getOpt().Clr("計測情報")))
+                                g.DrawRectangle(pen, initMousePos.X, initMousePos.Y, e.X - initMousePos.X, e.Y - initMousePos.Y);
                             break;
                         }
                 }
@@ -565,7 +571,7 @@ namespace Vallerix
         void getIsopixelBitmap(int wc, int ww)
         {
             Dicom presentDicom = GetDicom(presentNo);
-            if (lastWC != wc || lastWW != ww)
+            if (lastWC != wc || lastWW != ww || lastRescaleIntercept != presentDicom.RescaleIntercept || lastPhotometric != presentDicom.PhotometricInterpretation)
             {
                 setWindowTable(wc, ww);
             }
@@ -606,38 +612,40 @@ namespace Vallerix
             }
             lastWC = wc;
             lastWW = ww;
+            lastRescaleIntercept = presentDicom.RescaleIntercept;
+            lastPhotometric = presentDicom.PhotometricInterpretation;
 
             int dark = wc - ww / 2 + 32768 - presentDicom.RescaleIntercept;
             int bright = wc + ww / 2 + 32768 - presentDicom.RescaleIntercept;
             double d = 256d / ww;// wwの幅÷表現数
             if (presentDicom.PhotometricInterpretation.StartsWith("MONOCHROME1"))
             {
-                for (int i = 0; i < dark; ++i)
+                for (int i = 0; i < Math.Min(dark, 65536); ++i)
                 {
                     windowTable[i] = 255 + (255 << 8) + (255 << 16);
                 }
-                for (int i = dark; i < bright; ++i)
+                for (int i = Math.Max(dark, 0); i < Math.Min(bright, 65536); ++i)
                 {
                     int x = (int)((bright - 1 - i) * d);
                     windowTable[i] = x + (x << 8) + (x << 16);
                 }
-                for (int i = bright; i < 65536; ++i)
+                for (int i = Math.Max(bright, 0); i < 65536; ++i)
                 {
                     windowTable[i] = 0;
                 }
             }
             else
             {
-                for (int i = 0; i < dark; ++i)
+                for (int i = 0; i < Math.Min(dark, 65536); ++i)
                 {
                     windowTable[i] = 0;
                 }
-                for (int i = dark; i < bright; ++i)
+                for (int i = Math.Max(dark, 0); i < Math.Min(bright, 65536); ++i)
                 {
                     int x = (int)((i - dark) * d);
                     windowTable[i] = x + (x << 8) + (x << 16);
                 }
-                for (int i = bright; i < 65536; ++i)
+                for (int i = Math.Max(bright, 0); i < 65536; ++i)
                 {
                     windowTable[i] = 255 + (255 << 8) + (255 << 16);
                 }
@@ -901,10 +909,10 @@ namespace Vallerix
             {
                 foreach (MathObject m in this.mathObjects.Where(mo =>mo.Type == 1))
                 {
-                    x = (int)m.P1.X;
-                    y = (int)m.P1.Y;
-                    w = (int)(m.P2.X - m.P1.X);
-                    h = (int)(m.P2.Y - m.P1.Y);
+                    x = (int)Math.Min(m.P1.X, m.P2.X);
+                    y = (int)Math.Min(m.P1.Y, m.P2.Y);
+                    w = (int)Math.Abs(m.P2.X - m.P1.X);
+                    h = (int)Math.Abs(m.P2.Y - m.P1.Y);
                 }
             }
             else
