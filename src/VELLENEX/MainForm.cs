@@ -827,7 +827,7 @@ namespace VELLENEX
 
         private void MainForm_DragEnter(object sender, DragEventArgs e)
         {
-            e.Effect = DragDropEffects.All;
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.All : DragDropEffects.None;
         }
 
         private void lvMulti_DragDrop(object sender, DragEventArgs e)
@@ -897,7 +897,7 @@ namespace VELLENEX
 
         private void lvMulti_DragEnter(object sender, DragEventArgs e)
         {
-            e.Effect = DragDropEffects.All;
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.All : DragDropEffects.None;
         }
 
         public static void Macro(string filename)
@@ -1329,9 +1329,7 @@ namespace VELLENEX
         {
             folderBrowserDialog1.SelectedPath = @"M:\DiamoxP2\DC_11Patients";
             folderBrowserDialog1.Description = "Multi-Matrix Form: Select Rest Folder";
-            // The dialog result is not checked, so Cancel still goes on using the preset
-            // SelectedPath.
-            folderBrowserDialog1.ShowDialog();
+            if (folderBrowserDialog1.ShowDialog() != DialogResult.OK) return;
             string t6 = folderBrowserDialog1.SelectedPath + "\\";
             Volume v1 = new Volume(t6 + "CBFdata");
             Volume v2 = new Volume(t6 + "Pdata");

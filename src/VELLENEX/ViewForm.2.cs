@@ -154,29 +154,29 @@ namespace VELLENEX
                 if (btAxi.Checked == true)
                 {
                     // In dynamic mode the slice is fixed by Cells[0,0] and each tile steps through
-                    // frames instead. dz is therefore the frame stride, and maxPos stays the
-                    // spatial size of the slice axis.
+                    // frames instead. dz is therefore the frame stride, and maxPos ends the
+                    // tiles after the last frame.
                     v0 = v.GetVAddressBoarderCheckless(0, 0, Cells[0, 0].SlicePosition, 0);
                     dx = v.GetVAddressBoarderCheckless(1, 0, 0, 0) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
                     dy = v.GetVAddressBoarderCheckless(0, 1, 0, 0) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
                     dz = v.GetVAddressBoarderCheckless(0, 0, 0, 1) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
-                    maxPos = nz;
+                    maxPos = Cells[0, 0].SlicePosition + v.Nf;
                 }
                 else if (btCor.Checked == true)
                 {
                     v0 = v.GetVAddressBoarderCheckless(0, Cells[0, 0].SlicePosition, 0, 0);
                     dx = v.GetVAddressBoarderCheckless(1, 0, 0, 0) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
                     dy = v.GetVAddressBoarderCheckless(0, 0, 1, 0) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
-                    dz = v.GetVAddressBoarderCheckless(0, 1, 0, 0) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
-                    maxPos = ny;
+                    dz = v.GetVAddressBoarderCheckless(0, 0, 0, 1) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
+                    maxPos = Cells[0, 0].SlicePosition + v.Nf;
                 }
                 else
                 {
                     v0 = v.GetVAddressBoarderCheckless(Cells[0, 0].SlicePosition, 0, 0, 0);
                     dx = v.GetVAddressBoarderCheckless(0, 1, 0, 0) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
                     dy = v.GetVAddressBoarderCheckless(0, 0, 1, 0) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
-                    dz = v.GetVAddressBoarderCheckless(1, 0, 0, 0) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
-                    maxPos = nx;
+                    dz = v.GetVAddressBoarderCheckless(0, 0, 0, 1) - v.GetVAddressBoarderCheckless(0, 0, 0, 0);
+                    maxPos = Cells[0, 0].SlicePosition + v.Nf;
                 }
             }
 
@@ -742,7 +742,7 @@ namespace VELLENEX
 
         private void miSaveAsEcat7old_Click(object sender, EventArgs e)
         {
-            FileInfo fi = new FileInfo(Matrix.Fullpath);
+            FileInfo fi = new FileInfo(Matrix.Fullpath ?? (Constants.TempDir + "temp.v"));
             saveFileDialog1.InitialDirectory = fi.Directory.ToString();
             saveFileDialog1.FileName = fi.Name;
             saveFileDialog1.DefaultExt = "v";
@@ -755,7 +755,7 @@ namespace VELLENEX
 
         private void miSaveAsEcat7_Click(object sender, EventArgs e)
         {
-            FileInfo fi = new FileInfo(Matrix.Fullpath);
+            FileInfo fi = new FileInfo(Matrix.Fullpath ?? (Constants.TempDir + "temp.v"));
             saveFileDialog1.InitialDirectory = fi.Directory.ToString();
             saveFileDialog1.FileName = fi.Name + "1";
             saveFileDialog1.DefaultExt = "v";

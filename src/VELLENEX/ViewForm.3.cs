@@ -480,6 +480,7 @@ namespace VELLENEX
             PbMainMouseLeftUpAction = delegate(MouseEventArgs e)
             {
                 var p3 = trans2dTo3d(e.Location);
+                if (p3 == OutOfRangeP3D) return;
 
                 var v = Matrix.GetVAddress(p3.X, p3.Y, p3.Z, 0);
 

@@ -83,7 +83,7 @@ namespace VELLENEX
 
         private void tbDiamoxCbf_DragEnter(object sender, DragEventArgs e)
         {
-            e.Effect = DragDropEffects.All;
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.All : DragDropEffects.None;
         }
 
         private void btCalc_Click(object sender, EventArgs e)

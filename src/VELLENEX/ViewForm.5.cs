@@ -548,6 +548,7 @@ namespace VELLENEX
             }
 
             //set filter
+            if (lbFilter.SelectedItem == null) return;
             using (StreamReader sr = new StreamReader(Constants.FilterDir + lbFilter.SelectedItem.ToString()))
             {
                 // The first line picks the format: "real" is a list of kernel values, "freq" has

@@ -864,8 +864,8 @@ namespace VELLENEX
             int pixdatap = p; p += 4;//pixeldata position
 
             put(p, 1048592); p += 4;
-            put(p, PatientName.Length); p += 4;
-            put(p, PatientName); p += PatientName.Length;
+            put(p, Enc.GetByteCount(PatientName)); p += 4;
+            put(p, PatientName); p += Enc.GetByteCount(PatientName);
 
             put(p, 2162944); p += 4;
             put(p, 4); p += 4;
@@ -1740,7 +1740,7 @@ namespace VELLENEX
 
             TMatrix tm = TMatrix.Move((float)(Nx / 2), (float)(Ny / 2), (float)(Nz / 2)) * TMatrix.RotateZ((double)rotZ / rad2deg) *
                 TMatrix.RotateY((double)-rotY / rad2deg) * TMatrix.RotateX((double)-rotX / rad2deg) *
-                TMatrix.Move(-(float)(Nx / 2), -(float)(Ny / 2), -(float)(Nz / 2)) * TMatrix.Move((float)-shiftX / Px, (float)-shiftY / Px, (float)shiftZ / Px);
+                TMatrix.Move(-(float)(Nx / 2), -(float)(Ny / 2), -(float)(Nz / 2)) * TMatrix.Move((float)-shiftX / Px, (float)-shiftY / Py, (float)shiftZ / Pz);
 
             Point3D start = new Point3D(startx, starty, startz);
             Point3D end = new Point3D(endx, endy, endz);
@@ -2048,7 +2048,6 @@ namespace VELLENEX
             ret.CreateBlankVd();
             for (int f = 0; f < Nf; f++)
             {
-                f = Nf - 1;
                 for (int z = 0; z < Nz; z++)
                 {
                     for (int y = 0; y < Ny; y++)

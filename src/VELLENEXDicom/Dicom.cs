@@ -546,6 +546,7 @@ namespace VELLENEXDicom
 										break;
 									rp++;
 								}
+								len = 0; // 区切り項目はタグと長さの8バイトだけ
 								break;
 						}
 						break;
@@ -579,7 +580,7 @@ namespace VELLENEXDicom
 						sLine += getInt16();
 					else if (VR == "UL")
 						sLine += getInt32();
-					else if (VR != "SQ")
+					else if (VR != "SQ" && len <= 60 * 1000)
 						sLine += getString();
 
 					// ログ出力
@@ -679,7 +680,6 @@ namespace VELLENEXDicom
 				f = new FileStream(s, FileMode.Open, FileAccess.Read);
 			} catch (Exception ) {
 
-				Application.Exit();
 				return false;
 			}
 			// The 4-byte "DICM" magic is read as ASCII codes right after the 128-byte preamble.

@@ -144,8 +144,8 @@ public class EditsTests : IDisposable
     [Fact]
     public void TransformShiftAndTheShiftRotatePreview()
     {
-        // "No" to the isotropic reslice question, then 4 mm = 2 voxels along x
-        Edit("miTransform_Click", (b, a) => Assert.Equal(1000, At(a, 22, 14, 6)), "No", "4,0,0,0,0,0");
+        // "No" to the isotropic reslice question, then 4 mm = 2 voxels along x and 6 mm = 2 slices of 3 mm along z (to lower z)
+        Edit("miTransform_Click", (b, a) => Assert.Equal(1000, At(a, 22, 14, 4)), "No", "4,0,6,0,0,0");
         Edit("miShift_Click", (b, a) => Assert.Equal(1000, At(a, 20, 24, 6)));
 
         // the preview draws the shifted volume and leaves the volume itself alone
@@ -169,7 +169,8 @@ public class EditsTests : IDisposable
         Edit("miMedianXY_Click", (b, a) => Assert.Equal(new[] { 16, 16, 12 }, new[] { a.Nx, a.Ny, a.Nz }));
         Edit("miMedian_Click", (b, a) => Assert.Equal(new[] { 16, 16, 6 }, new[] { a.Nx, a.Ny, a.Nz }));
         Edit("btMedian_Click_1", (b, a) => Assert.Equal(1000 - 100 * Math.Sqrt(2), At(a, 20, 14, 6), 3));
-        Edit("miGaussian_Click", (b, a) => Assert.InRange(At(a, 20, 14, 6, 1), 500, 999), "6", "2");
+        // every frame is filtered
+        Edit("miGaussian_Click", (b, a) => { Assert.InRange(At(a, 20, 14, 6, 1), 500, 999); Assert.Equal(At(a, 20, 14, 6, 0), At(a, 20, 14, 6, 1)); }, "6", "2");
         Edit("miGaussian3D_Click", (b, a) => Assert.InRange(At(a, 20, 14, 6), 300, 999), "6");
         Edit("miNormalize_Click", (b, a) => { Assert.Equal("Z", a.Unit); Assert.Equal(0, a.Vd.Where((x, i) => b.Vd[i] > 500).Average(), 3); });
         Edit("button1_Click", (b, a) => { Assert.Equal(1, a.Nz); Assert.Equal(Enumerable.Range(0, 12).Average(z => At(b, 20, 14, z)), At(a, 20, 14, 0), 2); });
@@ -194,6 +195,9 @@ public class EditsTests : IDisposable
         // Hann 2D: in-plane only, so a slice off the ball stays background
         Edit("miHann2Dfft_Click", (b, a) => { Assert.InRange(At(a, 20, 14, 6), 300, 999); Assert.Equal(100, At(a, 20, 14, 1), 0); }, "6");
         var list = (ListBox)Get(f, "lbFilter");
+        Volume none = M;
+        Click("btApplyFilter_Click", Get(f, "btApplyFilterInRealSpace"));   // no filter selected: nothing to apply
+        Assert.Same(none, M);
         list.SelectedItem = "mean3x3x3.txt";
         float mean = (float)Enumerable.Range(0, 27).Average(i => Value(19 + i % 3, 13 + i / 3 % 3, 5 + i / 9, 0));
         Edit("btApplyFilter_Click", Get(f, "btApplyFilterInRealSpace"), (b, a) => Assert.Equal(mean, At(a, 20, 14, 6), 2));
@@ -297,6 +301,9 @@ public class EditsTests : IDisposable
         for (int i = 0; i < d.Length; i++) d.Vd[i] *= 1.25f;
         d.SaveAsPRAformat(dia);
         Call(f, "tbDiamoxCbf_DragDrop", null, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { dia }), 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+        var text = new DragEventArgs(new DataObject(DataFormats.Text, dia), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
+        Call(f, "tbDiamoxCbf_DragEnter", null, text);
+        Assert.Equal(DragDropEffects.None, text.Effect);   // dragged text is refused: only files drop
         ((TextBox)Get(f, "tbCvrThreshold")).Text = "150";
         Edit("btCvr_Click", (b, a) =>
         {

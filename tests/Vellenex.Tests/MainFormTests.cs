@@ -82,6 +82,17 @@ public class MainFormTests : IDisposable
     }
 
     [Fact]
+    public void DraggedTextIsRefusedByTheDropTargets()
+    {
+        foreach (Control c in new[] { mf, (Control)typeof(MainForm).GetField("lvMulti", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mf) })
+        {
+            var e = new DragEventArgs(new DataObject(DataFormats.Text, "text"), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
+            typeof(Control).GetMethod("OnDragEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e });
+            Assert.Equal(DragDropEffects.None, e.Effect);
+        }
+    }
+
+    [Fact]
     public void FileOpenTakesBitmap()
     {
         string p = Path.Combine(dir, "b.bmp");
@@ -161,6 +172,14 @@ public class MainFormTests : IDisposable
         Call("miOpenMultiCBF_Click");
         Drop(Open<DragDrogForm>().Single(), Path.Combine(dir, "FloatingP", "pat"));
         Assert.Single(Open<ViewForm>());
+    }
+
+    [Fact]
+    public void MultiMatrixRestFolderCancelOpensNothing()
+    {
+        Later(() => Application.OpenForms.Cast<Form>().Last().DialogResult = DialogResult.Cancel);
+        Call("toolStripMenuItem1_Click");
+        Assert.Empty(Open<ViewForm>());
     }
 
     [Fact]

@@ -66,7 +66,7 @@ public class RoiExportTests : IDisposable
     }
 
     // Answers the next modal dialogs in order: the text goes into its editable combo (InputBox,
-    // InputForm, file name of a file dialog), then OK / Save / Yes is pressed.
+    // InputForm, file name of a file dialog), then OK / Save / Yes is pressed; "Cancel" presses Cancel.
     static void Answer(params string[] texts)
     {
         var q = new Queue<string>(texts);
@@ -79,9 +79,9 @@ public class RoiExportTests : IDisposable
             last = d;
             var all = All(d).ToList();
             string text = q.Dequeue();
-            if (text != null)
+            if (text != null && text != "Cancel")
                 all.OfType<ComboBox>().Where(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).OrderBy(c => c.Top).Last().Text = text;
-            all.OfType<Button>().First(x => new[] { "OK", "Save", "Yes" }.Contains(x.Text.Replace("&", ""))).PerformClick();
+            all.OfType<Button>().First(x => (text == "Cancel" ? new[] { "Cancel" } : new[] { "OK", "Save", "Yes" }).Contains(x.Text.Replace("&", ""))).PerformClick();
             if (q.Count == 0) t.Stop();
         };
         t.Start();
@@ -143,6 +143,10 @@ public class RoiExportTests : IDisposable
         Mouse("pbMain_MouseUp", MouseButtons.Left, new Point3D(16, 16, 3));
         int white = ((BrushRoi)Get("BrRoi")).V.Count(b => b == (byte)MaskColor.White);
         Assert.True(white > 0);
+        // released outside the image (on the scale): the mask stays
+        Mouse("pbMain_MouseDown", MouseButtons.Left, new Point3D(16, 16, 3));
+        Call("pbMain_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 20, 300, 0));
+        Assert.Equal(white, ((BrushRoi)Get("BrRoi")).V.Count(b => b == (byte)MaskColor.White));
         string hist = Report(() => Click("miHistogram_Click"));
         Assert.Equal(white, hist.Trim().Split('\n').Sum(l => int.Parse(l.Split('\t')[1])));
     }
@@ -213,6 +217,7 @@ public class RoiExportTests : IDisposable
     public void SaveAsFormatsReloadWithTheSameValues()
     {
         var m = (Volume)Get("Matrix");
+        m.PatientName = "山田太郎";
         // (ECAT7 reads its header template beside Application.StartupPath, the test host here)
         foreach (var job in new[] { "miSaveAsPRAformat_Click:a.vol", "miSaveAsAnalyze_Click:d.hdr", "miSaveAsNeurostat_Click:e.hdr",
             "toolStripMenuItemSaveAsDrView_Click:f" })
@@ -223,8 +228,22 @@ public class RoiExportTests : IDisposable
             var v = new Volume(path);
             // NEUROSTAT holds one frame, the others both; int16 formats within one step
             Assert.Equal(job.Contains("Neuro") ? 1 : 2, v.Nf);
+            if (job.Contains("DrView")) Assert.Equal(m.PatientName, v.PatientName);
             Assert.Equal(2f, v.Pz);
             for (int i = 0; i < v.Length; i++) Assert.InRange(v.Vd[i] - m.Vd[i], -0.01, 0.01);
+        }
+    }
+
+    [Fact]
+    public void Ecat7SaveOfAVolumeWithoutPathProposesTempV()
+    {
+        ((Volume)Get("Matrix")).Fullpath = null;
+        var d = (SaveFileDialog)Get("saveFileDialog1");
+        foreach (var job in new[] { "miSaveAsEcat7old_Click", "miSaveAsEcat7_Click" })
+        {
+            Answer("Cancel");
+            Click(job);
+            Assert.StartsWith("temp.v", d.FileName);
         }
     }
 

@@ -155,6 +155,29 @@ public class ToolsTests : IDisposable
     }
 
     [Fact]
+    public void DicomConverterReadsLargeImagesWithTheTagLogOnAndPastAnIconSequence()
+    {
+        string d = Path.Combine(dir, "dcm");
+        Directory.CreateDirectory(d);
+        for (int k = 0; k < 2; k++)
+            ViewerTestDicom.Write(Path.Combine(d, "IM" + k), "CT", 1, k + 1, k * 3, 1, new short[256 * 256], null, k == 1);
+        bool log = Config.DicomLogOutput;
+        Config.DicomLogOutput = true;   // each file's tags go to output/log_<name>.txt
+        try
+        {
+            var f = new DicomConverterForm();
+            ((TextBox)F(f, "tbPath")).Text = d;
+            Click(f, "brRead_Click");
+            Assert.Equal(2, ((ListView)F(f, "listView1")).Items.Count);
+        }
+        finally
+        {
+            Config.DicomLogOutput = log;
+            foreach (string k in new[] { "IM0", "IM1" }) File.Delete(Constants.OutputDir + "log_" + k + ".txt");
+        }
+    }
+
+    [Fact]
     public void MonteSphereBlendsIntoWhatIsAlreadyThere()
     {
         // A box of 1000 first; the sphere of the same value must leave its voxels at 1000.

@@ -58,6 +58,26 @@ public class ViewFormCoreTests : IDisposable
     }
 
     [Fact]
+    public void DynamicCoronalTilesStepThroughTheFrames()
+    {
+        Volume v = Vol(100);
+        for (int i = v.Length / 2; i < v.Length; i++) v.Vd[i] = 100 - v.Vd[i];   // frame 1: the left half 100, the right half 0
+        f = new ViewForm(new[] { v });
+        f.Show();
+        ((RadioButton)Get("btCor")).Checked = true;
+        ((CheckBox)Get("btDyn")).Checked = true;
+        Call("initCells", 3, 1, false, 1);   // a tile more than the frames stays background
+        Call("display");
+
+        var bmp = (Bitmap)Get("FullBmp");
+        float zoom = (float)Get("Zoom");
+        var table = (Color[])Get("ColorTableZero");
+        int y = 60 + (int)(2 * zoom);
+        Assert.Equal(table[0].ToArgb() & 0xFFFFFF, bmp.GetPixel(100 + (int)(4 * zoom), y).ToArgb() & 0xFFFFFF);
+        Assert.Equal(table[table.Length - 1].ToArgb() & 0xFFFFFF, bmp.GetPixel(100 + (int)(20 * zoom), y).ToArgb() & 0xFFFFFF);
+    }
+
+    [Fact]
     public void ReplaceUndoRedo()
     {
         Volume a = Vol(1), b = Vol(2, 8), c = Vol(3);

@@ -54,8 +54,10 @@ namespace Vellenex.Tests
             return p;
         }
 
-        public static void Write(string path, string modality, int series, int image, double sliceLocation, int echo, short[] gray, byte[] rgb)
+        // gray or rgb is a square image; icon adds an icon image sequence of undefined length before the pixel data
+        public static void Write(string path, string modality, int series, int image, double sliceLocation, int echo, short[] gray, byte[] rgb, bool icon = false)
         {
+            int n = (int)Math.Sqrt(gray != null ? gray.Length : rgb.Length / 3);
             MemoryStream ds = new MemoryStream();
             BinaryWriter w = new BinaryWriter(ds);
             El(w, 0x0008, 0x0020, "DA", "20240105");
@@ -75,12 +77,22 @@ namespace Vellenex.Tests
             El(w, 0x0020, 0x0032, "DS", "-160\\-160\\" + sliceLocation);
             El(w, 0x0020, 0x1041, "DS", sliceLocation.ToString());
             El(w, 0x0028, 0x0004, "CS", rgb != null ? "RGB" : "MONOCHROME2");
-            US(w, 0x0028, 0x0010, N);
-            US(w, 0x0028, 0x0011, N);
+            US(w, 0x0028, 0x0010, n);
+            US(w, 0x0028, 0x0011, n);
             El(w, 0x0028, 0x0030, "DS", "2.5\\2.5");
             US(w, 0x0028, 0x0100, rgb != null ? 8 : 16);
             if (modality == "CT") { El(w, 0x0028, 0x1050, "DS", "40"); El(w, 0x0028, 0x1051, "DS", "400"); El(w, 0x0028, 0x1052, "DS", "-1024"); El(w, 0x0028, 0x1053, "DS", "1"); }
             if (modality == "MR") { El(w, 0x0028, 0x1050, "DS", "500"); El(w, 0x0028, 0x1051, "DS", "1000"); }
+            if (icon)
+            {
+                // (0088,0200) SQ, one item (FFFE,E000) holding a 4x4 image, item and sequence delimiters
+                w.Write((ushort)0x0088); w.Write((ushort)0x0200); w.Write(Encoding.ASCII.GetBytes("SQ")); w.Write((ushort)0); w.Write(-1);
+                w.Write((ushort)0xFFFE); w.Write((ushort)0xE000); w.Write(-1);
+                US(w, 0x0028, 0x0010, 4); US(w, 0x0028, 0x0011, 4);
+                w.Write((ushort)0x7FE0); w.Write((ushort)0x0010); w.Write(Encoding.ASCII.GetBytes("OB")); w.Write((ushort)0); w.Write(16); w.Write(new byte[16]);
+                w.Write((ushort)0xFFFE); w.Write((ushort)0xE00D); w.Write(0);
+                w.Write((ushort)0xFFFE); w.Write((ushort)0xE0DD); w.Write(0);
+            }
             byte[] px = rgb;
             if (gray != null) { px = new byte[gray.Length * 2]; Buffer.BlockCopy(gray, 0, px, 0, px.Length); }
             w.Write((ushort)0x7FE0); w.Write((ushort)0x0010); w.Write(Encoding.ASCII.GetBytes(rgb != null ? "OB" : "OW")); w.Write((ushort)0); w.Write(px.Length); w.Write(px);

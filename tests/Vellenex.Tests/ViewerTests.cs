@@ -106,6 +106,16 @@ public class ViewerTests : IDisposable
     }
 
     [Fact]
+    public void OpenLockedFile_ReportsNoneRead_ViewerStays()
+    {
+        string text, p = Path.Combine(dir, "mr3_0.dcm");
+        using (new FileStream(p, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            text = Answer(DialogResult.OK, () => Open(p));
+        Assert.Contains("読み込めたのは0個", text);
+        Assert.True(mf.Visible);
+    }
+
+    [Fact]
     public void Property_ShowsFieldsWithMrTimes()
     {
         Open(dir);
