@@ -29,6 +29,7 @@ namespace VELLENEX
                 InputBox ib = new InputBox("Input an integer" , string.Format("{0} ({1}~{2})" , mes , min , max) ,
                                            Default.ToString());
                 ib.ShowDialog();
+                ib.Dispose();
 
                 if (ib.result == null) return null;
 
@@ -56,6 +57,7 @@ namespace VELLENEX
                 InputBox ib = new InputBox("Input a real number" ,
                                            string.Format("{0} ({1}~{2})" , mes , min , max) , Default.ToString());
                 ib.ShowDialog();
+                ib.Dispose();
 
                 if (ib.result == null) return null;
 
@@ -80,6 +82,7 @@ namespace VELLENEX
         {
             InputBox ib = new InputBox("Input a string" , string.Format("{0}" , mes) , Default);
             ib.ShowDialog();
+            ib.Dispose();
             // No validation: the text comes back as entered, or null on Cancel.
             return ib.result;
         }
@@ -98,6 +101,7 @@ namespace VELLENEX
                 // Default must not be null, because its text is shown as the initial value.
                 InputBox ib = new InputBox("Input a ROI information" , string.Format("{0}" , mes) , Default.ToString());
                 ib.ShowDialog();
+                ib.Dispose();
 
                 if (ib.result == null) return null;
 

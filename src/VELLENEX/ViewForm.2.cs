@@ -423,6 +423,7 @@ namespace VELLENEX
                 Color color = ColorTableZero[index];
                 Pen p = new Pen(color);
                 g.DrawLine(p, 2, TOP + base_h + base_y - i, 22, TOP + base_h + base_y - i);
+                p.Dispose();
             }
 
             double max = getMax(-1);

@@ -334,7 +334,7 @@ namespace VELLENEX
                 var sy = Math.Min(InitialMousePosition.Y, e.Location.Y);
                 var w = Math.Abs(e.Location.X - this.InitialMousePosition.X);
                 var h = Math.Abs(e.Location.Y - this.InitialMousePosition.Y);
-                redraw().DrawRectangle(new Pen(LineColor), sx, sy, w, h);
+                using (Pen pen = new Pen(LineColor)) redraw().DrawRectangle(pen, sx, sy, w, h);
             };
             PbMainMouseLeftUpAction = delegate(MouseEventArgs e)
             {
@@ -427,7 +427,7 @@ namespace VELLENEX
             PbMainMouseLeftDownAction = delegate(MouseEventArgs e) { };
             PbMainMouseLeftMoveAction = delegate(MouseEventArgs e)
             {
-                redraw().DrawLine(new Pen(this.LineColor), InitialMousePosition, e.Location);
+                using (Pen pen = new Pen(this.LineColor)) redraw().DrawLine(pen, InitialMousePosition, e.Location);
             };
             PbMainMouseLeftUpAction = delegate(MouseEventArgs e)
             {

@@ -853,7 +853,7 @@ namespace VELLENEX
             MainForm.Report("Display_Mode=0: Elapsed milliseconds = " + q.ElapsedMilliseconds.ToString());
 
             display_mode = 1;
-            q.Start();
+            q.Restart();
             for (int i = 0; i < 10; ++i)
             {
                 display(null, null);

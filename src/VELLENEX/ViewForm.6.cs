@@ -106,6 +106,7 @@ namespace VELLENEX {
 						colors.Add( bmp.GetPixel( i, j ) );
 					}
 				}
+				bmp.Dispose();
 
 				return colors.ToArray();
 			}
@@ -265,6 +266,7 @@ namespace VELLENEX {
 			// Blocks the UI thread until both steps finish, so the result file exists before it is
 			// read.
 			p.WaitForExit();
+			p.Dispose();
 
 			var registered = new Volume( Constants.TempDir + "coregimgR.hdr" );
 			// Geometry and voxel data come from the registered output; other properties are kept

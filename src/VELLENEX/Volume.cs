@@ -123,7 +123,7 @@ namespace VELLENEX
 
             ret.Append("\r\n\r\n-" + "Frame Information");
             ret.Append("\r\n" + "Number of Frames: " + Nf.ToString());
-            ret.Append("\r\n" + "Total Scanning Time: " + ValvivioLib.Sum(FrameDuration).ToString() + "sec");
+            ret.Append("\r\n" + "Total Scanning Time: " + (ValvivioLib.Sum(FrameDuration) / 1000.0).ToString() + "sec");
             ret.Append("\r\nFrame#\tStart_Time(sec)\tDuration(sec)\tConstant_Factor");
             for (int i = 0; i < Nf; i++)
             {
