@@ -83,7 +83,7 @@ namespace VELLENEX
 
         private void tbDiamoxCbf_DragEnter(object sender, DragEventArgs e)
         {
-            e.Effect = DragDropEffects.All;
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.All : DragDropEffects.None;
         }
 
         private void btCalc_Click(object sender, EventArgs e)
@@ -853,7 +853,7 @@ namespace VELLENEX
             MainForm.Report("Display_Mode=0: Elapsed milliseconds = " + q.ElapsedMilliseconds.ToString());
 
             display_mode = 1;
-            q.Start();
+            q.Restart();
             for (int i = 0; i < 10; ++i)
             {
                 display(null, null);
