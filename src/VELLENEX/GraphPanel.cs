@@ -94,12 +94,11 @@ namespace VELLENEX
                 ymax = Math.Max(max2, max4);
                 ymin = Math.Min(min2, min4);
 
-                // Maxima round up with UpperRound; positive minima round down to one significant
-                // digit (0.034 → 0.03) and the others through UpperRound, so no point lies outside.
+                // Maxima round up and minima round down, so no point lies outside.
                 xmax = ValvivioLib.UpperRound(xmax);
-                xmin = xmin > 0 ? xmin - xmin % Math.Pow(10, Math.Floor(Math.Log10(xmin))) : ValvivioLib.UpperRound(xmin);
+                xmin = ValvivioLib.LowerRound(xmin);
                 ymax = ValvivioLib.UpperRound(ymax);
-                ymin = ymin > 0 ? ymin - ymin % Math.Pow(10, Math.Floor(Math.Log10(ymin))) : ValvivioLib.UpperRound(ymin);
+                ymin = ValvivioLib.LowerRound(ymin);
             }
 
             bitmap = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppRgb);

@@ -102,6 +102,14 @@ namespace VELLENEX
             return x < 0 ? -ret : ret;
         }
 
+        /// <summary>
+        /// グラフ軸の下限用に、正の値は有効数字1桁で切り下げ (0.034 → 0.03)、0 以下は UpperRound で絶対値を切り上げる (-12 → -20)
+        /// </summary>
+        public static double LowerRound(double x)
+        {
+            return x > 0 ? x - x % Math.Pow(10, Math.Floor(Math.Log10(x))) : UpperRound(x);
+        }
+
         public static void Swap<T>(ref T a, ref T b)
         {
             T tmp = a;

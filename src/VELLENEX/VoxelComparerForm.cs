@@ -52,9 +52,6 @@ namespace VELLENEX
 			}
 			// 最大値算出
 
-			float maxv1 = v1.GetMaxFloat();
-			float maxv2 = v2.GetMaxFloat();
-
 			int dmax = 0;
 			int dmin = 0;
 
@@ -95,9 +92,11 @@ namespace VELLENEX
 								}
 
 								// The relative difference against V1, as in the float compare.
-								if( Math.Abs(v)/v1.GetFloatValue(x,y,z,i) > rmax )
+								double r = Math.Abs(v)/v1.GetFloatValue(x,y,z,i);
+
+								if( r > rmax )
 								{
-									rmax = Math.Abs(v)/v1.GetFloatValue(x,y,z,i);
+									rmax = r;
 								}
 
 								dn++;
