@@ -147,7 +147,7 @@ namespace VELLENEXDicom
 		/// An empty value becomes the zero point, and a value with two parts gets Z = 0. Pixel
 		/// spacing has two parts, so for "0.7\0.7" X and Y are 0.7 and Z is 0.
 		/// </summary>
-		private PointD3D getC3baromString()
+		private PointD3D getPointD3DFromString()
 		{
 			string c = getString();
 			if(c == "")
@@ -480,7 +480,7 @@ namespace VELLENEXDicom
 								ImageID = getIntFromString();
 								break;
 							case 0x0032:
-								ImagePosition = getC3baromString();
+								ImagePosition = getPointD3DFromString();
 								break;
 							case 0x0037:
 								getDirectionFromString();
@@ -505,7 +505,7 @@ namespace VELLENEXDicom
 								Frames = getIntFromString();
 								break;
 							case 0x0030:
-								PixelSpacing = getC3baromString();
+								PixelSpacing = getPointD3DFromString();
 								break;
 							case 0x0100:
 								checkRange(rp + 8, 1);
