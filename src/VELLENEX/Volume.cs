@@ -265,7 +265,7 @@ namespace VELLENEX
         private void readNeurostat()
         {
             MainForm.Report("NEUROSTAT format");
-            bool isArgSigned = true;
+            bool isShort = true;
             float scalefactor = 32700f;
             using (var sr = new StreamReader(Fullpath))
             {
@@ -283,7 +283,7 @@ namespace VELLENEX
                     if (key.Contains("number of slices"))
                         Nz = int.Parse(val);
                     if (key.Contains("number format"))
-                        isArgSigned = (val == "signed integer");
+                        isShort = (val == "signed integer");
                     if (key.Contains("scaling factor (mm/pixel) [1]"))
                         Px = float.Parse(val);
                     if (key.Contains("scaling factor (mm/pixel) [2]"))
@@ -296,7 +296,7 @@ namespace VELLENEX
                 Nf = 1;
             }
 
-            readImg(isArgSigned, scalefactor);
+            readImg(isShort, scalefactor);
         }
 
         private void readAnalyze()
