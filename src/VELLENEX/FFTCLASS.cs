@@ -28,8 +28,7 @@ namespace VELLENEX
             Console.Write("a: ");
             foreach (var item in a)
             {
-                double num = item;
-                Console.Write(num + "  ");
+                Console.Write(item + "  ");
             }
             Console.WriteLine();
             Console.WriteLine();
@@ -37,8 +36,7 @@ namespace VELLENEX
             Console.Write("b: ");
             foreach (var item in b)
             {
-                double num = item;
-                Console.Write(num + "  ");
+                Console.Write(item + "  ");
             }
             Console.WriteLine();
             Console.WriteLine();

@@ -23,8 +23,7 @@ namespace VELLENEX
                 // Lines may end in CRLF or a bare CR, and folding both to CR lets one split handle
                 // them. A bare LF is not a line break here.
                 string normalized = protocol.Replace("\r\n", "\r");
-                string source = normalized;
-                string[] lines = source.Split('\r');
+                string[] lines = normalized.Split('\r');
                 foreach (string line in lines)
                 {
                     string str;

@@ -206,8 +206,7 @@ namespace VELLENEX
 
 			a=(ax < cx ? ax : cx);
 			b=(ax > cx ? ax : cx);
-			double bx_ = bx;
-			x=w=v=bx_;
+			x=w=v=bx;
 			fw=fv=fx=f1dim(x);
 
 			for (iter=1;iter<=ITMAX;iter++) 

@@ -968,8 +968,7 @@ namespace VELLENEX
                     using (BinaryWriter writer = new BinaryWriter(fs))
                         foreach (var vox in Vd)
                         {
-                            float v = (float)vox;
-                            writer.Write(v);
+                            writer.Write(vox);
                         }
                 }
             }
@@ -1040,8 +1039,7 @@ namespace VELLENEX
                 BinaryWriter bw = new BinaryWriter(fs);
                 foreach (var vox in image.Vd)
                 {
-                    float x = (float)vox;
-                    bw.Write(x);
+                    bw.Write(vox);
                 }
             }
         }
