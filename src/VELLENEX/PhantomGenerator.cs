@@ -155,9 +155,9 @@ namespace VELLENEX
                                     int hits = 0;
                                     for (int l = 0; l < trials; l++)
                                     {
-                                        double sx = (double)k + random.Double();
-                                        double sy = (double)j + random.Double();
-                                        double sz = (double)i + random.Double();
+                                        double sx = k + random.Double();
+                                        double sy = j + random.Double();
+                                        double sz = i + random.Double();
                                         if ((sx - cx) * (sx - cx) + (sy - cy) * (sy - cy) + (sz - cz) * (sz - cz) <= r * r)
                                         {
                                             hits++;
@@ -165,7 +165,7 @@ namespace VELLENEX
                                     }
 
                                     float current = volume.GetFloatValue(k, j, i, 0);
-                                    volume.SetFloatValue(0, k, j, i, (float)((double)current + (double)(fillValue - current) * ((double)hits / (double)trials)));
+                                    volume.SetFloatValue(0, k, j, i, (float)(current + (fillValue - current) * ((double)hits / trials)));
                                 }
                             }
                         }

@@ -39,7 +39,7 @@ namespace VELLENEX
 
 		double SIGN(double a, double b)
 		{
-			return (double)(b >= 0.0 ? Math.Abs(a) : -Math.Abs(a));
+			return (b >= 0.0 ? Math.Abs(a) : -Math.Abs(a));
 		}
 
 

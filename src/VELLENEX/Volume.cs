@@ -1300,7 +1300,7 @@ namespace VELLENEX
             {
                 double ret;
                 if (DecayCorrection.Trim() == "ADMIN") ret = Dosage;
-                else if (DecayCorrection.Trim() == "START") ret = (double)(Dosage * Math.Pow(0.5, (ScanStartTime - DoseStartTime) / IsotopeHalflife));
+                else if (DecayCorrection.Trim() == "START") ret = Dosage * Math.Pow(0.5, (ScanStartTime - DoseStartTime) / IsotopeHalflife);
                 else throw new UnknownDosageCorrectionException("Neither START nor ADMIN for (0054,1102)");
                 return ret;
             }
@@ -1736,8 +1736,8 @@ namespace VELLENEX
         {
             const double rad2deg = 360.0 / 2.0 / Math.PI;
 
-            TMatrix tm = TMatrix.Move((float)(Nx / 2), (float)(Ny / 2), (float)(Nz / 2)) * TMatrix.RotateZ((double)rotZ / rad2deg) *
-                TMatrix.RotateY((double)-rotY / rad2deg) * TMatrix.RotateX((double)-rotX / rad2deg) *
+            TMatrix tm = TMatrix.Move((float)(Nx / 2), (float)(Ny / 2), (float)(Nz / 2)) * TMatrix.RotateZ(rotZ / rad2deg) *
+                TMatrix.RotateY(-rotY / rad2deg) * TMatrix.RotateX(-rotX / rad2deg) *
                 TMatrix.Move(-(float)(Nx / 2), -(float)(Ny / 2), -(float)(Nz / 2)) * TMatrix.Move((float)-shiftX / Px, (float)-shiftY / Py, (float)shiftZ / Pz);
 
             Point3D start = new Point3D(startx, starty, startz);
