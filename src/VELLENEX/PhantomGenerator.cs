@@ -26,12 +26,13 @@ namespace VELLENEX
                 string[] lines = normalized.Split('\r');
                 foreach (string line in lines)
                 {
-                    string str;
+                    string str = line;
                     // Collapses runs of spaces, so "Sphere    1,2,3,4,5" still puts the parameters
                     // in tokens[1]. A line with a leading space gets an empty tokens[0] and is
                     // skipped.
-                    for (str = line; str.Contains("  "); str = str.Replace("  ", " "))
+                    while (str.Contains("  "))
                     {
+                        str = str.Replace("  ", " ");
                     }
                     string[] tokens = str.Split(' ');
                     if (tokens[0] == "Matrix")
