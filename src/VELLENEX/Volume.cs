@@ -2257,7 +2257,7 @@ namespace VELLENEX
             byte[] tmp = new byte[Nx * Ny * Nz];
             LinkedList<int> uncheckedSeedPoints = new LinkedList<int>();
 
-            tmp[seed_ad] = 2;//PENDING
+            tmp[seed_ad] = (byte)RegionGrowingState.Boundary;
             uncheckedSeedPoints.AddLast(seed_ad);
             float seedvalue = Vd[seed_ad];
             int n = 1;
@@ -2286,7 +2286,7 @@ namespace VELLENEX
                             con = true;
                             if (Vd[p2] > thr)
                             {
-                                tmp[p2] = 2;
+                                tmp[p2] = (byte)RegionGrowingState.Boundary;
                                 nextSeedPoints.AddLast(p2);
                                 bNext = true;
                                 seedvalue += Vd[p2];
@@ -2301,7 +2301,7 @@ namespace VELLENEX
                     }
                     else
                     {
-                        tmp[p] = 3;
+                        tmp[p] = (byte)RegionGrowingState.Grown;
                         bNext = true;
                     }
                 }
