@@ -648,9 +648,8 @@ namespace VELLENEX
                 Font f = (Font)miFontOfTable.Tag;
                 Brush bs = new SolidBrush(TextColor), bb = new SolidBrush(BgColor);
                 System.Drawing.SizeF siz = g.MeasureString(LnRatioText, f);
-                // The table is centred over the image area. The +100 matches the 100-pixel left
-                // margin.
-                double x = ((float)FullBmp.Width - LEFT - siz.Width) / 2 + 100;
+                // The table is centred over the image area.
+                double x = ((float)FullBmp.Width - LEFT - siz.Width) / 2 + LEFT;
                 double y;
                 switch (chbDrawLN.Text)
                 {
@@ -661,7 +660,7 @@ namespace VELLENEX
                         y = ((float)FullBmp.Height - siz.Height) / 2;
                         break;
                     default:  // Top
-                        y = 60 + siz.Height * 0.5;
+                        y = TOP + siz.Height * 0.5;
                         break;
                 }
                 // The background is filled first so that the text stays readable over the image.

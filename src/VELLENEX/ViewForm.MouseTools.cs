@@ -16,9 +16,8 @@ namespace VELLENEX
             {
                 Point3D p3;
                 if (p2.X < LEFT || p2.Y < TOP) return OutOfRangeP3D;
-                // Screen pixels are shifted by a fixed (-100, -60) rather than by LEFT and TOP, so
-                // a click only maps to the right voxel while LEFT is 100 and TOP is 60.
-                p2.Offset(-100, -60);
+                // Screen pixels are shifted by the LEFT and TOP margins.
+                p2.Offset(-LEFT, -TOP);
                 if (btAxi.Checked) //axi
                 {
                     // Voxel X is the rounded, zoom-scaled offset taken modulo Nx, so every tile
@@ -78,7 +77,7 @@ namespace VELLENEX
         private PointD3D trans2dTo3d_new(Point p2)
         {
             if (p2.X < LEFT || p2.Y < TOP) return OutOfRangePD3D;
-            p2.Offset(-100, -60);
+            p2.Offset(-LEFT, -TOP);
             PointD3D p3;
             if (btAxi.Checked) //axi
             {
@@ -162,8 +161,6 @@ namespace VELLENEX
                 var pp = new List<Point>();
                 foreach (Point p in pL)
                 {
-                    // Here LEFT and TOP are used as the tile origin, while trans2dTo3d subtracts
-                    // 100 and 60. The two mappings stay inverse only while those values match.
                     pp.Add(new Point((int)(p.X * Zoom + 0.5) + LEFT,
                                       (int)(p.Y * Zoom + 0.5) + TOP));
                 }
@@ -186,11 +183,11 @@ namespace VELLENEX
             while ((index = pL3d.IndexOf(p3.Z, index + 1)) != -1)
             {
                 // This is the inverse of the axial branch of trans2dTo3d_new: the offset from
-                // center is scaled by Zoom, then moved to the tile's middle and to the fixed
-                // 100/60 origin.
+                // center is scaled by Zoom, then moved to the tile's middle and to the LEFT/TOP
+                // origin.
                 pL.Add(new Point(
-                    (int)((p3.X - center.X) * Zoom + cellSize.Width / 2 + (index % TileX) * cellSize.Width + 100f),
-                    (int)((p3.Y - center.Y) * Zoom + cellSize.Height / 2 + (index / TileX) * cellSize.Height + 60f)
+                    (int)((p3.X - center.X) * Zoom + cellSize.Width / 2 + (index % TileX) * cellSize.Width + LEFT),
+                    (int)((p3.Y - center.Y) * Zoom + cellSize.Height / 2 + (index / TileX) * cellSize.Height + TOP)
                     ));
             }
             return pL.ToArray();
