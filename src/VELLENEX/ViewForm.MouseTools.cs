@@ -202,7 +202,7 @@ namespace VELLENEX
         {
             // Cancelling returns before the grid question, so Config stays unchanged.
             var parts = InputBox.InputInt("How many parts is color bar devided into?",
-                Config.DivisionOfColorBar, 1, LEFT);
+                Config.DivisionOfColorBar, 1, 100);
             if (!parts.HasValue) return;
             var answer = MessageBox.Show("Show grid?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             Config.DivisionOfColorBar = parts.Value;
@@ -626,7 +626,7 @@ namespace VELLENEX
 
         private void btStep_Click(object sender, EventArgs e)
         {
-            var newStep = InputBox.InputInt("Slice step", 1, -100, LEFT);
+            var newStep = InputBox.InputInt("Slice step", 1, -100, 100);
             // Zero is rejected because a step of zero would never advance through the slices.
             if (newStep.HasValue && newStep != 0)
             {

@@ -88,9 +88,7 @@ namespace VELLENEX
 
                     string newline = String.Format("{0}\t{1}\t{2:0.0000}\t{3:0.0000}\t{4:0.0000}\t{5:0.0000}",
                         thresh * 100, np, volume, sumSUV, volume * sumSUV / np, ratio);
-                    // Percent is scaled to LEFT rather than 100, so the progress value stays
-                    // within the form's range only if that form expects LEFT as its maximum.
-                    f.Bgw.ReportProgress((int)(LEFT * cnt / ((start.Value - end.Value) / step.Value)), newline);
+                    f.Bgw.ReportProgress((int)(100 * cnt / ((start.Value - end.Value) / step.Value)), newline);
 
                     log += newline + "\r\n";
 
@@ -208,8 +206,7 @@ namespace VELLENEX
             Roi roi = getCurrentRoi();
             if (roi == null) return;
             float[] floatArray = Matrix.GetFloatValues(roi);
-            // LEFT is used as the bin count.
-            int[] hgArray = ValvivioLib.Histogram(floatArray, LEFT);
+            int[] hgArray = ValvivioLib.Histogram(floatArray, 100);
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < hgArray.Length; i++)
             {
@@ -228,7 +225,7 @@ namespace VELLENEX
                 if (BrRoi.V[v] == (byte)MaskColor.White)
                     floatList.Add(Matrix.GetFloatValue(v));
             }
-            int[] hgArray = ValvivioLib.Histogram(floatList.ToArray(), LEFT);
+            int[] hgArray = ValvivioLib.Histogram(floatList.ToArray(), 100);
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < hgArray.Length; i++)
             {
@@ -430,7 +427,7 @@ namespace VELLENEX
                 {
                     v = v.RotateZ(rotz);
                     if (f.Bgw.CancellationPending) { e2.Cancel = true; return; }
-                    f.Bgw.ReportProgress(n * LEFT / num.Value, n.ToString());
+                    f.Bgw.ReportProgress(n * 100 / num.Value, n.ToString());
                     n++;
                 }
             });
