@@ -366,9 +366,9 @@ namespace VELLENEX
                     // The threshold is passed as a fraction, not a percentage. It is multiplied by
                     // 100 again for the report.
                     double threshold_ = (start.Value / 100.0) - ((step.Value * i) / 100.0);
-                    // The last two arguments are the frame index 0 and the constant 0x3e8, which
-                    // are passed unchanged on every pass.
-                    byte[] flags = this.Matrix.RegionGrowingOld(0, seed_point, roi, threshold_, 0x3e8);
+                    // The frame index 0 and the iteration limit 1000 are passed unchanged on every
+                    // pass.
+                    byte[] flags = this.Matrix.RegionGrowingOld(0, seed_point, roi, threshold_, 1000);
                     int num_of_voxels = 0;
                     double totalvalue = 0.0;
                     for (int j = 0; j < flags.Length; j++)
@@ -418,7 +418,7 @@ namespace VELLENEX
                 }
                 // Only frame 0 is grown, and the threshold is converted from percent to a
                 // fraction.
-                byte[] flags = this.Matrix.RegionGrowingOld(0, seed_point, roi, (threshold.Value / 100.0), 0x3e8);
+                byte[] flags = this.Matrix.RegionGrowingOld(0, seed_point, roi, (threshold.Value / 100.0), 1000);
                 Volume ret = this.Matrix.CloneWithoutVd();
                 ret.CreateBlankVd();
                 // Every voxel of BrRoi.V is rewritten: 1 for the region (flags 2 and 3), 2 for
@@ -827,7 +827,7 @@ namespace VELLENEX
             int num = this.Matrix.Nz;
             // Trimmed to 128 slices for the FFT filter. The result is trimmed back to the original
             // Nz in num.
-            Volume ret = this.Matrix.TrimZ(0x80);
+            Volume ret = this.Matrix.TrimZ(128);
             this.replace(ret.Gaussian3Dfft(fwhm2.Value, 10).TrimZ(num), -1);
         }
 

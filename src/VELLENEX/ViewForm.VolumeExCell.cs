@@ -219,7 +219,7 @@ namespace VELLENEX {
 			}
 			int num = Matrix.Nz;
 			// As miGaussian3Dfft_Click: filtered with 128 slices, then trimmed back to Nz.
-			replace( Matrix.TrimZ( 0x80 ).Hann2Dfft( fwhm.Value, 10 ).TrimZ( num ), -1 );
+			replace( Matrix.TrimZ( 128 ).Hann2Dfft( fwhm.Value, 10 ).TrimZ( num ), -1 );
 		}
 
 		#region ** Methods **
