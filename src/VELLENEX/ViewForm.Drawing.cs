@@ -366,8 +366,6 @@ namespace VELLENEX
         /// <param name="g1">描画先Graphics</param>
         private void drawGrid(Graphics g1)
         {
-            int frame = Frame;
-
             int tileX = TileX; ;
             int tileY = TileY;
             int tileNx = cellSize.Width;
@@ -472,7 +470,7 @@ namespace VELLENEX
                     .Replace("<DOSAGE>", string.Format("{0:000.0}", Matrix.Dosage / 1000000))
                     .Replace("<AGE>", Matrix.PatientAge);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 s = "Format Error";
             }

@@ -221,7 +221,7 @@ namespace VELLENEX
                 if (me.Button == MouseButtons.Left) miMax.PerformClick();
                 else if (me.Button == MouseButtons.Right) miDivisionOfColorScale.PerformClick();
             }
-            else this.PbMainMouseClickAction((MouseEventArgs)me);
+            else this.PbMainMouseClickAction(me);
         }
 
         private void pbMain_DoubleClick(object sender, EventArgs e)

@@ -132,7 +132,7 @@ namespace VELLENEX
 
             int seed_ad = Matrix.GetVAddress(seed.X, seed.Y, seed.Z);
             miMask.Checked = true;
-            RGapply(seed_ad, (double)thresh.Value / 100.0);
+            RGapply(seed_ad, thresh.Value / 100.0);
         }
         private void RGapply(int seed_ad, double thresh)
         {
@@ -681,9 +681,7 @@ namespace VELLENEX
             // Writes the raw ROI values, one per line, not binned counts.
             foreach (float suv in suv_values)
             {
-                var suv2 = (float)suv;
-
-                sb.Append(suv2.ToString()).Append("\r\n");
+                sb.Append(suv.ToString()).Append("\r\n");
             }
 
             ValvivioLib.MakeTempTextFile(sb.ToString());

@@ -126,9 +126,8 @@ namespace VELLENEX {
 
 			public override string ToString() {
 				string brending = "";
-				foreach ( double i in BrendRates ) {
-					var d = (double)i;
-					brending += d.ToString() + " ";
+				foreach ( double rate in BrendRates ) {
+					brending += rate.ToString() + " ";
 				}
 				// Format is "slice;text;rates" with rates space-separated; a ';' inside Text would
 				// break Parse.
