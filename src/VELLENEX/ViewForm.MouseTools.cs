@@ -583,8 +583,8 @@ namespace VELLENEX
         private void toolStripMenuItemBonConv_Click(object sender, EventArgs e)
         {
             // Both in-plane axes are resampled by the same 4/3 factor.
-            var pz = 4.0 / 3.0;
-            replace(Matrix.Reslice(0, pz).Reslice(1, pz), -1);
+            var ratio = 4.0 / 3.0;
+            replace(Matrix.Reslice(0, ratio).Reslice(1, ratio), -1);
             display();
         }
 
