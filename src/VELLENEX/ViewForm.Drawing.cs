@@ -366,8 +366,6 @@ namespace VELLENEX
         /// <param name="g1">描画先Graphics</param>
         private void drawGrid(Graphics g1)
         {
-            int frame = Frame;
-
             int tileX = TileX; ;
             int tileY = TileY;
             int tileNx = cellSize.Width;
@@ -472,7 +470,7 @@ namespace VELLENEX
                     .Replace("<DOSAGE>", string.Format("{0:000.0}", Matrix.Dosage / 1000000))
                     .Replace("<AGE>", Matrix.PatientAge);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 s = "Format Error";
             }
@@ -648,9 +646,8 @@ namespace VELLENEX
                 Font f = (Font)miFontOfTable.Tag;
                 Brush bs = new SolidBrush(TextColor), bb = new SolidBrush(BgColor);
                 System.Drawing.SizeF siz = g.MeasureString(LnRatioText, f);
-                // The table is centred over the image area. The +100 matches the 100-pixel left
-                // margin.
-                double x = ((float)FullBmp.Width - LEFT - siz.Width) / 2 + 100;
+                // The table is centred over the image area.
+                double x = ((float)FullBmp.Width - LEFT - siz.Width) / 2 + LEFT;
                 double y;
                 switch (chbDrawLN.Text)
                 {
@@ -661,7 +658,7 @@ namespace VELLENEX
                         y = ((float)FullBmp.Height - siz.Height) / 2;
                         break;
                     default:  // Top
-                        y = 60 + siz.Height * 0.5;
+                        y = TOP + siz.Height * 0.5;
                         break;
                 }
                 // The background is filled first so that the text stays readable over the image.

@@ -126,9 +126,8 @@ namespace VELLENEX {
 
 			public override string ToString() {
 				string brending = "";
-				foreach ( double i in BrendRates ) {
-					var d = (double)i;
-					brending += d.ToString() + " ";
+				foreach ( double rate in BrendRates ) {
+					brending += rate.ToString() + " ";
 				}
 				// Format is "slice;text;rates" with rates space-separated; a ';' inside Text would
 				// break Parse.
@@ -219,7 +218,7 @@ namespace VELLENEX {
 			}
 			int num = Matrix.Nz;
 			// As miGaussian3Dfft_Click: filtered with 128 slices, then trimmed back to Nz.
-			replace( Matrix.TrimZ( 0x80 ).Hann2Dfft( fwhm.Value, 10 ).TrimZ( num ), -1 );
+			replace( Matrix.TrimZ( 128 ).Hann2Dfft( fwhm.Value, 10 ).TrimZ( num ), -1 );
 		}
 
 		#region ** Methods **
