@@ -84,14 +84,14 @@ namespace VELLENEX
 
                                     if (t != typeof(string))
                                     {
-                                        object[] vellenex = new object[] { tokens[1] };
+                                        object[] args = new object[] { tokens[1] };
                                         // Non-string fields need a static Parse(string). That call
                                         // uses the current culture, so a decimal point in a double
                                         // may be rejected on some locales.
                                         MethodInfo method = t.GetMethod("Parse", new Type[] { typeof(string) });
-                                        object paret = method.Invoke(null, vellenex);
+                                        object parsed = method.Invoke(null, args);
 
-                                        field.SetValue(null, Convert.ChangeType(paret, t));
+                                        field.SetValue(null, Convert.ChangeType(parsed, t));
                                     }
                                     else
                                     {
