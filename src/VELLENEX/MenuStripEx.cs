@@ -33,9 +33,9 @@ namespace VELLENEX
 			base.WndProc(ref m);
 
 			//WM_MOUSEACTIVATEの結果がアクティブ化してクリックを捨てる(MA_ACTIVATEANDEAT)であるか
-			if (this.clickThrough && m.Msg == 0x21 && m.Result.ToInt32() == 2) {
+			if (this.clickThrough && m.Msg == NativeConstants.WM_MOUSEACTIVATE && m.Result.ToInt32() == NativeConstants.MA_ACTIVATEANDEAT) {
 				//アクティブ化してクリックを通す(MA_ACTIVATE)
-				m.Result = new System.IntPtr(1);
+				m.Result = new System.IntPtr(NativeConstants.MA_ACTIVATE);
 			}
 		}
 	}
