@@ -101,7 +101,7 @@ namespace VELLENEX
                 vd.Multiply((float)(reader.CalibFac / (reader.CO / 0.247) / 0.85 * 100));
                 vd.StudyDescription = "CBV";
                 vd.Unit = "ml/100g";
-                vd.SaveAsPRAformat(reader.Directory + "\\CBV.qvd");
+                vd.SaveAsPRAformat(reader.Directory + "\\" + cbvfile);
             }
         }
 
