@@ -73,7 +73,7 @@ namespace VELLENEX
 							activity[i+1] = CO2Matrix.GetFloatValue(x, y, z, i);
 							// Frame midpoint in seconds: a start of 30000 and a duration of 15000
 							// give (30000+7500)/1000 = 37.5.
-							times[i+1] = (CO2Matrix.FrameStartTime[i]+(double)CO2Matrix.FrameDuration[i]/2)/1000;
+							times[i+1] = (CO2Matrix.FrameStartTime[i]+CO2Matrix.FrameDuration[i]/2)/1000;
 
 						}
 						//時間が全部ゼロだったら、古い形式のデータだったら
