@@ -275,13 +275,13 @@ namespace TallaVo
 
 		public PointF DtoPf( PointF d )
 		{
-			PointF p = new PointF( (float)( d.X * rate + ( origin.X - GetDicom( presentNo ).Columns * rate / 2 ) ), (float)( d.Y * rate + ( origin.Y - GetDicom( presentNo ).Rows * rate / 2 ) ) );
+			PointF p = new PointF( d.X * rate + ( origin.X - GetDicom( presentNo ).Columns * rate / 2 ), d.Y * rate + ( origin.Y - GetDicom( presentNo ).Rows * rate / 2 ) );
 			return p;
 		}
 
 		public PointF PtoDf( PointF p )
 		{
-			PointF d = new PointF( (float)( ( p.X - ( origin.X - GetDicom( presentNo ).Columns * rate / 2 ) ) / rate ), (float)( ( p.Y - ( origin.Y - GetDicom( presentNo ).Rows * rate / 2 ) ) / rate ) );
+			PointF d = new PointF( ( p.X - ( origin.X - GetDicom( presentNo ).Columns * rate / 2 ) ) / rate, ( p.Y - ( origin.Y - GetDicom( presentNo ).Rows * rate / 2 ) ) / rate );
 			return d;
 		}
 
@@ -707,8 +707,8 @@ namespace TallaVo
 					{
 						Point pR = DtoP( i, j );
 						Point pG = DtoP( i, j + 1 );
-						Point pB = new Point( pR.X, (int)( ( pR.Y * 2 + pG.Y * 2 ) / 4 ) );
-						pG = new Point( pR.X, (int)( ( pR.Y * 3 + pG.Y * 1 ) / 4 ) );
+						Point pB = new Point( pR.X, ( pR.Y * 2 + pG.Y * 2 ) / 4 );
+						pG = new Point( pR.X, ( pR.Y * 3 + pG.Y * 1 ) / 4 );
 						int val = dicomOn.PdRgb[ i + ( j ) * dicomOn.Columns ];
 						int r = val >> 16;
 						int g2 = ( val >> 8 ) & 0xff;
