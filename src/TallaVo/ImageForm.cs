@@ -860,7 +860,7 @@ namespace TallaVo
 
 		protected override bool ProcessDialogKey( Keys keyData )
 		{
-			if( ( (int)keyData & 65535 ) == 39 || ( (int)keyData & 65535 ) == 37 || ( (int)keyData & 65535 ) == 38 || ( (int)keyData & 65535 ) == 40 ) // ← ↑ → ↓
+			if( ( keyData & Keys.KeyCode ) == Keys.Right || ( keyData & Keys.KeyCode ) == Keys.Left || ( keyData & Keys.KeyCode ) == Keys.Up || ( keyData & Keys.KeyCode ) == Keys.Down ) // ← ↑ → ↓
 			{
 				( (MainForm)MdiParent ).KeyPressed( keyData );
 				return true;
