@@ -332,10 +332,10 @@ namespace TallaVo
 				dibHeight = 0;
 			}
 			// 作成したオブジェクトを既存の DC に割り当てる
-			IntPtr g2 = g.GetHdc();
-			pSource = CreateCompatibleDC( g2 );
+			IntPtr hdc = g.GetHdc();
+			pSource = CreateCompatibleDC( hdc );
 			pOrig = SelectObject( pSource, hbmpBMP );
-			g.ReleaseHdc( g2 );
+			g.ReleaseHdc( hdc );
 		}
 
 		private void releaseMyDibSection()
