@@ -2306,11 +2306,10 @@ namespace TallaVo
 				"\r\n検査記述:" + dicom.StudyDescription + "\r\nシリーズ記述:" + dicom.SeriesDescription + "\r\nシリーズ番号:" + dicom.SeriesID +
 				"\r\nイメージ番号:" + dicom.ImageID + "\r\nピクセル数:" + dicom.Columns + "x" + dicom.Rows + "\r\nFOV径:" + dicom.Dfov + "mm" + "\r\nスライス厚:" + dicom.SliceThickness + "mm" + "\r\nピクセル間隔:" + dicom.PixelSpacing.X + "mm" +
 				"\r\n造影剤:" + dicom.CE + "\r\n転送構文:" + dicom.TransferSyntax + "\r\n光度測定解釈:" + dicom.PhotometricInterpretation;
-			object o;
 			// TR, TE and TI are shown only for MR images.
 			if (dicom.Modality == "MR")
 			{
-				o = s; s =  o + "\r\nTR:" + dicom.TR + "\r\nTE:" + dicom.TE + "\r\nTI:" + dicom.TI;
+				s += "\r\nTR:" + dicom.TR + "\r\nTE:" + dicom.TE + "\r\nTI:" + dicom.TI;
 			}
 			s += "\r\n";
 			// Splitting on '\0' and joining the pieces again removes every NUL character from the
