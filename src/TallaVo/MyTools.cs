@@ -39,8 +39,7 @@ namespace TallaVo
             x.dwLength = Marshal.SizeOf(x);
             GlobalMemoryStatus(ref x);
             // Available physical memory, in bytes, as reported by GlobalMemoryStatus.
-            long i = (long)x.dwAvialPhys.ToUInt64();
-            return i;
+            return (long)x.dwAvialPhys.ToUInt64();
         }
 
         #region 【ディレクトリ内のすべてのファイルを調べる】
