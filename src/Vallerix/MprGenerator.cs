@@ -439,9 +439,9 @@ namespace Vallerix
 
 			// ns is output rows per axial slice. Example: a 5 mm gap with 0.5 mm pixels gives ns
 			// 10, so images 0 to 19 yield sn 190 rows.
-			double ns = (double)s12 / (double)pixel_s;
-			int sStart = (int)((double)startImage * ns);
-			int sEnd = (int)((double)endImage * ns);
+			double ns = s12 / pixel_s;
+			int sStart = (int)(startImage * ns);
+			int sEnd = (int)(endImage * ns);
 			int sn = sEnd-sStart;
 
 			// MPRの作成
@@ -486,7 +486,7 @@ namespace Vallerix
 						short[] pd2 = dicoms[dd+startImage+1].PdShort;
 
 						// 平均の重み
-						int n1 = (int)((double)(dd+1-d)*16+0.5);
+						int n1 = (int)((dd+1-d)*16+0.5);
 						int n2 = 16-n1;
 						for (int xx=0; xx<nx; xx++)
 						{
@@ -545,7 +545,7 @@ namespace Vallerix
 						short[] pd2 = dicoms[dd+startImage+1].PdShort;
 
 						// 平均の重み
-						int n1 = (int)((double)(dd+1-d)*16+0.5);
+						int n1 = (int)((dd+1-d)*16+0.5);
 						int n2 = 16-n1;
 						for (int yy=0; yy<ny; yy++)
 						{
