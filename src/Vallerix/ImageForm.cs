@@ -488,8 +488,8 @@ namespace Vallerix
 
         public PointF PtoDf(PointF p)
         {
-            return new PointF((float)((p.X - (double)(origin.X - (double)(GetDicom(presentNo).Columns * rate) / 2)) / rate),
-                             (float)((p.Y - (double)(origin.Y - (double)(GetDicom(presentNo).Rows * rate) / 2)) / rate));
+            return new PointF((float)((p.X - (origin.X - (double)(GetDicom(presentNo).Columns * rate) / 2)) / rate),
+                             (float)((p.Y - (origin.Y - (double)(GetDicom(presentNo).Rows * rate) / 2)) / rate));
         }
 
         #endregion
