@@ -585,18 +585,18 @@ namespace Vallerix
             {
                 if (presentDicom.PhotometricInterpretation.StartsWith("RGB"))
                 {
-                    int* ptr2 = (int*)(void*)dat.Scan0;
+                    int* ptr = (int*)(void*)dat.Scan0;
                     for (int i = 0; i < presentDicom.Columns * presentDicom.Rows; ++i)
                     {
-                        ptr2[i] = presentDicom.PdRgb[i];    //bit join order -> argb(correct)
+                        ptr[i] = presentDicom.PdRgb[i];    //bit join order -> argb(correct)
                     }
                 }
                 else
                 {
-                    int* ptr2 = (int*)(void*)dat.Scan0;
+                    int* ptr = (int*)(void*)dat.Scan0;
                     for (int i = 0; i < presentDicom.Columns * presentDicom.Rows; ++i)
                     {
-                        ptr2[i] = windowTable[presentDicom.PdShort[i] + 32768];
+                        ptr[i] = windowTable[presentDicom.PdShort[i] + 32768];
                     }
                 }
             }
