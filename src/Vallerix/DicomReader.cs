@@ -336,14 +336,14 @@ namespace Vallerix
 				return list;
 			}
 
-			var groups1 = dics.GroupBy(d => d.StudyDate + d.Modality + d.PatientID);
+			var studies = dics.GroupBy(d => d.StudyDate + d.Modality + d.PatientID);
 			
 			var retVal = new List<List<Dicom>>();
-			foreach (var d in groups1)
+			foreach (var study in studies)
 			{
-				var variable = d.GroupBy(x => x.SeriesID);
+				var seriesGroups = study.GroupBy(x => x.SeriesID);
 				
-				foreach (var list in variable)
+				foreach (var list in seriesGroups)
 				{
 					retVal.Add(list.ToList());
 				}
