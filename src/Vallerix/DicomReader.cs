@@ -16,7 +16,7 @@ namespace Vallerix
 	/// </summary>
 	public class DicomReader : System.Windows.Forms.Form
 	{
-		private System.ComponentModel.Container components;
+		private System.ComponentModel.Container components = null;
 		private System.Windows.Forms.Button buttonOpen;
 		private System.Windows.Forms.Button buttonCancel;
 		private System.Windows.Forms.ListView listView1;
